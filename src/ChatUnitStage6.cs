@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using ixvetor.goblin.tollgate;
 using UnityEngine.UI;
 
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using DG.Tweening;
 using UnityEngine.UI;
-using common;
 
 /// <summary>
 /// Level one of the care game: drives the visitor's arrival, the doctor's six tool checks on the
@@ -212,6 +211,7 @@ public class Stage1 : StageBase {
 		harryAnimator.transform.DOMoveY (harryAnimator.transform.position.y + 2.3f, 2).OnComplete(() => {
 			harryAnimator.Play(GetBreathString());
 			chat.SetMaxIndex(10);
+			chat.OnNext();
 		});
 	}
 

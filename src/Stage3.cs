@@ -353,7 +353,7 @@ public class Stage3 : StageBase
             return;
         }
         _isFinishClicked = true;
-        btnFinish.transform.DOScale(Vector3.zero, 0.5f).OnComplete(() => btnFinish.SetActive(false));
+        btnFinish.transform.DOScale(Vector3.zero, 0.5f).OnComplete(() => btnFinish.gameObject.SetActive(false));
         // Raising the max index to 100 allows the closing line at index 21 to play and stops
         // ChatUnitStage3.OnNext from sending OnChangeScene again.
         chat.SetMaxIndex(100);

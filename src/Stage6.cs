@@ -390,6 +390,7 @@ public class Stage6 : StageBase
 
         kylie.Load();
         kylie.UpdateKylie();
+        OnInitFinish();
     }
 
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Extentions;
 
 public class UnlockManager
 {

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace Example
+{
+    /// <summary>Registers every scene and prefab the scripts load, as the Unity player's build holds them.</summary>
+    public static class Scenes
+    {
+        public static void Register()
+        {
+            HeadlessPlayer.RegisterScene("Launch", Menus.Launch);
+            HeadlessPlayer.RegisterScene("Home", Menus.Home);
+            HeadlessPlayer.RegisterScene("StartShow", Menus.StartShow);
+            HeadlessPlayer.RegisterScene("Map", Menus.Map);
+            HeadlessPlayer.RegisterScene("EndShow", Menus.EndShow);
+            HeadlessPlayer.RegisterAsset("Prefabs/loading", Prefabs.Loading);
+            HeadlessPlayer.RegisterAsset("Prefabs/RateUs", Prefabs.RateUs);
+            HeadlessPlayer.RegisterAsset("Prefabs/Store", () => Prefabs.MiniStore(true));
+            HeadlessPlayer.RegisterAsset("Prefabs/MiniStore", () => Prefabs.MiniStore(false));
+            HeadlessPlayer.RegisterAsset("Prefabs/PhotoPopUp", Prefabs.PhotoPopUp);
+        }
+    }
+}
