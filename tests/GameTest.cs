@@ -42,6 +42,18 @@ namespace Tests
         protected static bool Printed(string text) { return HeadlessPlayer.Log.Any(l => l.Contains(text)); }
         protected static string Scene { get { return HeadlessPlayer.CurrentScene; } }
 
+        /// <summary>Gets past a stage's paywall as a player can here: in the MiniStore that LevelLock
+        /// opens, a rewarded video that the test made ready is watched, which unlocks the stage for a
+        /// day; LevelLock then starts it.</summary>
+        protected static void UnlockStage()
+        {
+            PluginManager.Instance.TestMakeRewardAdReady(true);
+            for (float t = 0; t < 3 && Find("WatchVideo") == null; t += HeadlessPlayer.FrameStep) HeadlessPlayer.Step();
+            Wait(0.5f);
+            Click("WatchVideo");
+            Wait(2.5f);
+        }
+
         /// <summary>Waits until the scene is loaded, at most maxSeconds.</summary>
         protected static void WaitForScene(string scene, float maxSeconds = 20)
         {
