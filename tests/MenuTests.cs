@@ -113,6 +113,13 @@ namespace Tests
             Load("Map");
             Wait(4);
             Assert.False(Get<ParticleSystem>("UnlockParticles").isPlaying);
+            // Unity writes PlayerPrefs on quit, so the next run starts from stage 2.
+            HeadlessPlayer.Quit();
+            HeadlessPlayer.Reset(DataDir);
+            Scenes.Register();
+            CommonDef.preScene = "Home";
+            Load("Map");
+            Assert.Equal(2, Map.curStage);
         }
 
         [Fact]

@@ -46,5 +46,161 @@ namespace Tests
             Assert.True(UnlockManager.instance.GetMapSceneUnlockStatus(UnlockManager.Level2));
             Assert.False(UnlockManager.instance.GetMapSceneUnlockStatus(UnlockManager.Level3));
         }
+
+        static void OpenStore()
+        {
+            Click("Store");
+            Wait(1.5f);
+        }
+
+        [Fact]
+        public void UnpaidPurchasesUnlockNothingAndLeaveTheStoreOpen()
+        {
+            Load("Map");
+            OpenStore();
+            foreach (string button in new[] { "FullVersion", "UnlockLevels", "UnlockDecorations", "NoAds" }) Click(button);
+            Wait(1);
+            foreach (string id in new[] { UnlockManager.full_version, UnlockManager.all_level, UnlockManager.all_content, UnlockManager.no_ads })
+                Assert.True(Printed("purchase " + id + ": not paid"));
+            UnlockManager unlock = UnlockManager.instance;
+            Assert.False(unlock.GetUnlockFullVersion() || unlock.GetUnlockAllLevel() || unlock.GetUnlockAllContent());
+            Assert.False(PluginManager.Instance.IsAdRemovedByIAP);
+            Assert.NotNull(Find("MiniStore(Clone)"));
+        }
+
+        [Fact]
+        public void APaidLevelsPurchaseStartsTheLockedStage()
+        {
+            LockedStage(UnlockManager.Level3);
+            PluginManager.Instance.TestMarkPaid(UnlockManager.all_level);
+            Wait(1.5f);
+            Click("UnlockLevels");
+            Wait(2);
+            Assert.True(UnlockManager.instance.GetUnlockAllLevel());
+            Assert.False(UnlockManager.instance.GetUnlockFullVersion());
+            Assert.Null(Find("MiniStore(Clone)"));
+            Assert.NotNull(Find("ChatBar"));
+            CommonDef.OnShowStore();
+            Wait(1);
+            Click("UnlockLevels");
+            Wait(1);
+            Assert.True(Printed("alert: You've already purchased this item."));
+        }
+
+        [Fact]
+        public void RestoreAnswersWithWhatWasBought()
+        {
+            Load("Map");
+            OpenStore();
+            Click("Restore");
+            Wait(1.5f);
+            Assert.True(Printed("restore purchases: none"));
+            Assert.Null(Find("MiniStore(Clone)"));
+            PluginManager.Instance.TestMarkPaid(UnlockManager.all_content);
+            PluginManager.Instance.TestMarkPaid(UnlockManager.no_ads);
+            OpenStore();
+            Click("Restore");
+            Wait(1);
+            Assert.True(UnlockManager.instance.GetUnlockAllContent());
+            Assert.True(PluginManager.Instance.IsAdRemovedByIAP);
+            Assert.False(UnlockManager.instance.GetUnlockAllLevel());
+        }
+
+        [Fact]
+        public void AClosedVideoUnlocksNothingAndNoNetworkIsSaid()
+        {
+            LockedStage(UnlockManager.Level4);
+            PluginManager.Instance.TestMakeRewardAdReady(false);
+            Wait(1.5f);
+            Click("WatchVideo");
+            Wait(2);
+            Assert.False(UnlockManager.instance.GetMapSceneUnlockStatus(UnlockManager.Level4));
+            Assert.Null(Find("ChatBar"));
+            PluginManager.netAvailable = false;
+            Click("UnlockLevels");
+            Wait(1);
+            Assert.True(Printed("alert: Network is NOT available."));
+            Click("OpenStore");
+            Wait(1.5f);
+            Assert.NotNull(Find("StoreButtons"));
+            Assert.Null(Find("FoodButtons"));
+            Click("Close");
+            Wait(1.5f);
+            Assert.Null(Find("MiniStore(Clone)"));
+        }
+
+        // A tool bar whose one tab is a locked item: its content is found by the tab's tag.
+        static void LockedTab()
+        {
+            HeadlessPlayer.RegisterScene("Tabs", () =>
+            {
+                Kit.Camera();
+                GameObject content = Kit.Go("BandageBar");
+                content.tag = "BandageBar";
+                GameObject tab = Kit.Go("Tab", content.transform);
+                tab.Add<UnityEngine.UI.Image>();
+                GameObject button = Kit.Go("Hat", tab.transform);
+                UnlockItem item = button.Add<UnlockItem>();
+                item.id = "hat";
+                item.type = UnlockItem.UnlockType.Item;
+                button.Add<ToolBarButton>();
+            });
+            Load("Tabs");
+        }
+
+        [Fact]
+        public void ALockedItemShowsItsLockAndStaysLockedWithoutAnAd()
+        {
+            LockedTab();
+            GameObject lockImage = Find("Hat/lock");
+            Assert.Equal("Buttons/btn_lock.png", lockImage.GetComponent<DynamicAsset>().url);
+            Assert.Equal(new Vector2(62, 76), lockImage.GetComponent<RectTransform>().sizeDelta);
+            bool clicked = false;
+            Get<ToolBarButton>("Hat").onClick.AddListener(() => clicked = true);
+            Click("Hat");
+            Wait(1);
+            Assert.True(Printed("alert: Unlocking requires an internet connection"));
+            Assert.False(clicked);
+            Assert.True(Get<UnlockItem>("Hat").IsLocking());
+        }
+
+        [Fact]
+        public void TheDayLongItemUnlockEndsAfter86400Seconds()
+        {
+            LockedTab();
+            UnlockManager.instance.SetUnlockItem("hat");
+            Wait(0.1f);
+            Assert.Null(Find("Hat/lock"));
+            bool clicked = false;
+            Get<ToolBarButton>("Hat").onClick.AddListener(() => clicked = true);
+            Click("Hat");
+            Assert.True(clicked);
+            long now = (long)(System.DateTime.Now - System.DateTime.MinValue).TotalSeconds;
+            PlayerPrefs.SetString("item:hat", (now - 86390).ToString());
+            Wait(0.1f);
+            Assert.False(Get<UnlockItem>("Hat").IsLocking());
+            PlayerPrefs.SetString("item:hat", (now - 86410).ToString());
+            Wait(0.1f);
+            Assert.True(Get<UnlockItem>("Hat").IsLocking());
+            Assert.NotNull(Find("Hat/lock"));
+        }
+
+        [Fact]
+        public void EachPurchaseOpensWhatItCovers()
+        {
+            UnlockManager unlock = UnlockManager.instance;
+            unlock.SaveUnlockAllLevel();
+            Assert.True(unlock.GetMapSceneUnlockStatus(UnlockManager.Level6) && unlock.GetToolUnlockItem("dryer"));
+            Assert.False(unlock.GetUnlockItem("hat"));
+            unlock.SaveUnlockAllContent();
+            Assert.True(unlock.GetUnlockItem("hat"));
+            Assert.False(unlock.GetUnlockFullVersion());
+            PluginManager.Instance.IsAdRemovedByIAP = true;
+            Assert.True(unlock.GetUnlockFullVersion());
+            PlayerPrefs.DeleteAll();
+            PluginManager.Instance.IsAdRemovedByIAP = false;
+            unlock.SaveUnlockFullVersion();
+            Assert.True(unlock.GetMapSceneUnlockStatus(UnlockManager.Level2) && unlock.GetUnlockItem("hat") && unlock.GetToolUnlockItem("dryer") && unlock.GetUnlockAllads());
+        }
     }
 }
