@@ -1,0 +1,127 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Example
+{
+    /// <summary>Stage 3, the dress shop: the girls' chat at the table, then seven outfit bars for Kylie.</summary>
+    public static class Stage3Scene
+    {
+        public static void Build()
+        {
+            GameObject cam = Kit.Camera();
+            Stage3 stage = Kit.Go("Stage3").Add<Stage3>();
+            Transform t = stage.transform;
+            stage.bg = Kit.Sprite("Background", t).Asset();
+            GameObject ui = Kit.Go("UI", t);
+            ui.tag = "Canvas";
+            ui.Add<Canvas>().worldCamera = cam.GetComponent<Camera>();
+            Transform girls = Kit.Go("Girls", t).transform;
+            Kit.Sprite("finger", t, 0, 0, false);
+
+            stage.kylieAnimator = Kit.Animator("Kylie", girls, -1.5f, -1);
+            stage.kylie = KylieParts(stage.kylieAnimator.gameObject.Add<Kylie>());
+            stage.nickiAnimator = Kit.Animator("Nicki", girls, 1.5f, -1);
+            stage.nickiLeg = new[] { Kit.Sprite("leg_l", stage.nickiAnimator.transform, -0.2f, -1.2f).transform, Kit.Sprite("leg_r", stage.nickiAnimator.transform, 0.2f, -1.2f).transform };
+            stage.jannyAnimator = Kit.Animator("Janny", girls, 3, -1);
+            stage.goTable = Kit.Sprite("Table", t, 0.5f, -1.8f);
+            stage.kyliePosForShop = Kit.Go("KyliePos", t, 0, -1.2f).transform;
+            stage.NickiPosForShop = Kit.Go("NickiPos", t, 2.5f, -1.2f).transform;
+            stage.jannyPosForShop = Kit.Go("JannyPos", t, 4, -1.2f).transform;
+            stage.chatbarPos = Kit.Go("ChatPos", t, 1.5f, 2.6f).transform;
+            stage.toolBarPos = Kit.Go("ToolBarPos", t, -4.4f, 0).transform;
+            stage.psForTool = Kit.Particles("ToolParticles", t);
+            stage.psForDress = Kit.Particles("DressParticles", t);
+            stage.finishPs = Kit.Go("FinishParticles", t).Add<Particle2DSystem>();
+
+            float outX = -4.4f - 7.68f;
+            stage.toolBar = Kit.Go("ToolBar", ui.transform, outX, 0).transform;
+            stage.toolsPos = new Transform[7];
+            string[] bars = { "Hair", "Dress", "Cloth", "Jeans", "Shoes", "Earring", "Necklace" };
+            Action<GameObject>[] change = { stage.ChangeHair, stage.ChangeDress, stage.ChangeCloth, stage.ChangeJeans, stage.ChangeShoes, stage.ChangeEarring, stage.ChangeNecklace };
+            UnityEngine.Events.UnityAction[] finish = { stage.OnHairFinish, stage.OnDressFinish, stage.OnClothFinish, stage.OnHipFinish, stage.OnShoesFinish, stage.OnEarringFinish, stage.OnNecklaceFinish };
+            for (int i = 0; i < 7; i++)
+            {
+                GameObject tool = null;
+                tool = Kit.Button((i + 1).ToString(), stage.toolBar, 0, 2.7f - 0.9f * i, () => stage.OnToolClick(tool));
+                Kit.Sprite("Done", Kit.Sprite("Icon", tool.transform).transform, 0.3f, -0.3f, false);
+                stage.toolsPos[i] = tool.transform;
+
+                Transform bar = Kit.Go(bars[i], ui.transform, outX, 0).transform;
+                GameObject scroll = Kit.Go("Scroll", bar);
+                scroll.Add<ScrollRect>();
+                Action<GameObject> pick = change[i];
+                for (int n = 1; n <= 4; n++)
+                {
+                    GameObject item = null;
+                    item = Kit.Button(n.ToString(), scroll.transform, 0, 2.7f - 1.2f * n, () => pick(item));
+                }
+                Kit.Button("OK", bar, 0, -3.2f, finish[i], false);
+            }
+            stage.btnFinish = Kit.Button("Finish", ui.transform, 4.5f, -3.2f, stage.OnEndShow, false).transform;
+            GameObject camera = Kit.Button("CameraButton", ui.transform, 4.5f, 3.2f, stage.OnCaptureScreenClick, false);
+            stage.UIMask = Kit.Go("UIMask", ui.transform, 0, 0, false).transform;
+
+            GameObject chatGo = Kit.Go("Chat", null, 0, 2.6f, false);
+            chatGo.Box(6, 1.5f);
+            ChatUnitStage3 chat = chatGo.Add<ChatUnitStage3>();
+            chat.stage = stage;
+            chat.greyChatBar = Kit.ChatBar("GreyChatBar", chatGo.transform);
+            chat.redChatBar = Kit.ChatBar("RedChatBar", chatGo.transform);
+            chat.kylieAnimator = stage.kylieAnimator;
+            chat.nickiAnimator = stage.nickiAnimator;
+            chat.jannyAnimator = stage.jannyAnimator;
+            stage.chat = chat;
+            stage.chatBar = chatGo.transform;
+
+            LevelLock levelLock = Kit.Sprite("LevelLock").Add<LevelLock>();
+            levelLock.id = UnlockManager.Level3;
+            levelLock.stage = stage.gameObject;
+            levelLock.chatBar = chatGo;
+            levelLock.btnCamera = camera;
+        }
+
+        // Kylie's own pieces are shown and the outfit images that replace them hidden, until she is dressed.
+        static Kylie KylieParts(Kylie k)
+        {
+            Transform t = k.transform;
+            Func<string, float, float, GameObject> part = (name, x, y) => Kit.Sprite(name, t, x, y);
+            Func<string, float, float, DynamicAsset> asset = (name, x, y) => Kit.Sprite(name, t, x, y, false).Asset();
+            k.hair_q = part("hair_q", 0, 1.6f);
+            k.hair_q_0 = part("hair_q_0", 0, 1.6f);
+            k.hair2 = part("hair2", 0, 1.4f);
+            k.hair_blow = part("hair_blow", 0, 1.8f);
+            k.hairAsset = asset("hairAsset", 0, 1.6f);
+            k.earring_l = part("earring_l", -0.3f, 1.2f);
+            k.earring_r = part("earring_r", 0.3f, 1.2f);
+            k.earring_l_Asset = asset("earring_l_Asset", -0.3f, 1.2f);
+            k.earring_r_Asset = asset("earring_r_Asset", 0.3f, 1.2f);
+            k.necklace_Asset = asset("necklace_Asset", 0, 0.9f);
+            k.Tshirt = part("Tshirt", 0, 0.5f);
+            k.clothTshirtAsset = asset("clothTshirtAsset", 0, 0.5f);
+            k.arm_Tshirt_l = asset("arm_Tshirt_l", -0.4f, 0.5f);
+            k.arm_Tshirt_r = asset("arm_Tshirt_r", 0.4f, 0.5f);
+            k.clothAsset = asset("clothAsset", 0, 0.5f);
+            k.arm_l = asset("arm_l", -0.4f, 0.5f);
+            k.arm_r = asset("arm_r", 0.4f, 0.5f);
+            k.dresshipAsset = asset("dresshipAsset", 0, -0.3f);
+            k.jeans_hip = part("jeans_hip", 0, -0.3f);
+            k.jeans_l = part("jeans_l", -0.2f, -0.9f);
+            k.jeans_r = part("jeans_r", 0.2f, -0.9f);
+            k.hipAsset = asset("hipAsset", 0, -0.3f);
+            k.hip_l = asset("hip_l", -0.2f, -0.8f);
+            k.hip_r = asset("hip_r", 0.2f, -0.8f);
+            k.foreleg_l = asset("foreleg_l", -0.2f, -1.2f);
+            k.foreleg_r = asset("foreleg_r", 0.2f, -1.2f);
+            k.foot_l_d = part("foot_l_d", -0.2f, -1.5f);
+            k.foot_r_d = part("foot_r_d", 0.2f, -1.5f);
+            k.shoes_l = part("shoes_l", -0.2f, -1.5f);
+            k.shoes_r = part("shoes_r", 0.2f, -1.5f);
+            k.foot_l_c = Kit.Sprite("foot_l_c", t, -0.2f, -1.5f, false);
+            k.foot_r_c = Kit.Sprite("foot_r_c", t, 0.2f, -1.5f, false);
+            k.shoes_lAsset = asset("shoes_lAsset", -0.2f, -1.5f);
+            k.shoes_rAsset = asset("shoes_rAsset", 0.2f, -1.5f);
+            return k;
+        }
+    }
+}
