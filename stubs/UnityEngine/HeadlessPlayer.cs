@@ -396,12 +396,16 @@ namespace UnityEngine
         {
             Print("> click " + go.name);
             Vector3 p = ScreenPointOf(go);
+            bool mouse = OnCollider(go);
             Input.Press(p);
-            SendMessage(go, "OnMouseDown", null, false, false);
+            if (mouse) SendMessage(go, "OnMouseDown", null, false, false);
             Step();
             Input.Release(p);
-            SendMessage(go, "OnMouseUp", null, false, false);
-            SendMessage(go, "OnMouseUpAsButton", null, false, false);
+            if (mouse)
+            {
+                SendMessage(go, "OnMouseUp", null, false, false);
+                SendMessage(go, "OnMouseUpAsButton", null, false, false);
+            }
             PointerEventData data = new PointerEventData { position = p, pointerPress = go };
             for (Transform t = go.transform; t != null; t = t.parent)
             {
@@ -420,7 +424,8 @@ namespace UnityEngine
 
         /// <summary>Drags the object onto the target in ten frames, holds it there for holdSeconds
         /// (sweeping over the target's collider, or circling a little where it has none), then
-        /// releases it. UI drags get the drag handlers, sprites OnMouseDown/OnMouseDrag/OnMouseUp.</summary>
+        /// releases it. UI drags get the drag handlers, sprites with an enabled collider
+        /// OnMouseDown/OnMouseDrag/OnMouseUp.</summary>
         public static void Drag(GameObject go, GameObject target, float holdSeconds = 0)
         {
             Print("> drag " + go.name + " " + target.name);
@@ -428,9 +433,10 @@ namespace UnityEngine
             Component ui = null;
             foreach (Component c in go.components) if (c is IDragHandler) { ui = c; break; }
             PointerEventData data = new PointerEventData { position = from, pointerDrag = go };
+            bool mouse = ui == null && OnCollider(go);
             Input.Press(from);
             if (ui != null) Guard(() => ((IBeginDragHandler)ui).OnBeginDrag(data));
-            else SendMessage(go, "OnMouseDown", null, false, false);
+            else if (mouse) SendMessage(go, "OnMouseDown", null, false, false);
             Step();
             List<Vector3> path = new List<Vector3>();
             for (int i = 1; i <= 10; i++) path.Add(Vector3.Lerp(from, to, i / 10f));
@@ -440,12 +446,12 @@ namespace UnityEngine
                 Input.mousePosition = p;
                 data.position = p;
                 if (ui != null) Guard(() => ((IDragHandler)ui).OnDrag(data));
-                else SendMessage(go, "OnMouseDrag", null, false, false);
+                else if (mouse) SendMessage(go, "OnMouseDrag", null, false, false);
                 Step();
             }
             Input.Release(Input.mousePosition);
             if (ui != null) Guard(() => ((IEndDragHandler)ui).OnEndDrag(data));
-            else SendMessage(go, "OnMouseUp", null, false, false);
+            else if (mouse) SendMessage(go, "OnMouseUp", null, false, false);
             Step();
         }
 
@@ -476,6 +482,13 @@ namespace UnityEngine
                     }
                 }
             return path;
+        }
+
+        // Unity sends the OnMouse messages only to an object whose enabled collider is hit.
+        static bool OnCollider(GameObject go)
+        {
+            Collider2D c = go.GetComponent<Collider2D>();
+            return c != null && c.isActiveAndEnabled;
         }
 
         static void Guard(Action a)
