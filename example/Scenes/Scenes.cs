@@ -14,6 +14,7 @@ namespace Example
             HeadlessPlayer.RegisterScene("EndShow", Menus.EndShow);
             HeadlessPlayer.RegisterScene("Stage2", Stage2Scene.Build);
             HeadlessPlayer.RegisterScene("Stage3", Stage3Scene.Build);
+            HeadlessPlayer.RegisterScene("Stage5", Stage5Scene.Build);
             HeadlessPlayer.RegisterScene("Stage6", Stage6Scene.Build);
             HeadlessPlayer.RegisterAsset("Prefabs/loading", Prefabs.Loading);
             HeadlessPlayer.RegisterAsset("Prefabs/RateUs", Prefabs.RateUs);
