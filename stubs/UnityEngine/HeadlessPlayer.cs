@@ -343,11 +343,14 @@ namespace UnityEngine
             List<Collider2D> live = new List<Collider2D>();
             foreach (Collider2D c in colliders) if (c.isActiveAndEnabled) live.Add(c);
             List<Collider2D[]> now = new List<Collider2D[]>();
-            foreach (Collider2D a in live)
+            Bounds[] bounds = null;
+            for (int i = 0; i < live.Count; i++)
             {
+                Collider2D a = live[i];
                 if (!Listens(a.gameObject)) continue;
-                foreach (Collider2D b in live)
-                    if (a.gameObject != b.gameObject && a.bounds.Intersects(b.bounds)) now.Add(new[] { a, b });
+                if (bounds == null) bounds = live.ConvertAll(c => c.bounds).ToArray();
+                for (int j = 0; j < live.Count; j++)
+                    if (a.gameObject != live[j].gameObject && bounds[i].Intersects(bounds[j])) now.Add(new[] { a, live[j] });
             }
             foreach (Collider2D[] pair in now)
                 if (IndexOf(_touching, pair) < 0) SendMessage(pair[0].gameObject, "OnTriggerEnter2D", pair[1], true, false);
@@ -391,7 +394,8 @@ namespace UnityEngine
         }
 
         /// <summary>A tap on the object: pointer down and up on its screen point, with the click handlers
-        /// (IPointerClickHandler, Button.onClick) of it or its nearest parent that has one.</summary>
+        /// (IPointerClickHandler, Button.onClick) of it or its nearest parent that has one; a sprite
+        /// whose colliders are all off is not hit.</summary>
         public static void Click(GameObject go)
         {
             Print("> click " + go.name);
@@ -407,6 +411,8 @@ namespace UnityEngine
                 SendMessage(go, "OnMouseUpAsButton", null, false, false);
             }
             PointerEventData data = new PointerEventData { position = p, pointerPress = go };
+            // A sprite whose colliders are all turned off can't be hit by the pointer.
+            if (go.GetComponent<Collider2D>() != null && !mouse && go.GetComponent<UI.Graphic>() == null) { Step(); return; }
             for (Transform t = go.transform; t != null; t = t.parent)
             {
                 bool handled = false;
