@@ -12,6 +12,7 @@ namespace Example
             HeadlessPlayer.RegisterScene("StartShow", Menus.StartShow);
             HeadlessPlayer.RegisterScene("Map", Menus.Map);
             HeadlessPlayer.RegisterScene("EndShow", Menus.EndShow);
+            HeadlessPlayer.RegisterScene("Stage1", Stage1Scene.Build);
             HeadlessPlayer.RegisterAsset("Prefabs/loading", Prefabs.Loading);
             HeadlessPlayer.RegisterAsset("Prefabs/RateUs", Prefabs.RateUs);
             HeadlessPlayer.RegisterAsset("Prefabs/Store", () => Prefabs.MiniStore(true));

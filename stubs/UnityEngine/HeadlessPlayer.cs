@@ -54,6 +54,8 @@ namespace UnityEngine
             frameCount = 0; time = 0; _pendingScene = null; CurrentScene = null;
             Input.Clear();
             Application.persistentDataPath = persistentDataPath ?? Application.DefaultDataPath();
+            // Unity's persistentDataPath always exists; the game writes files straight into it.
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
             PlayerPrefs.Load();
             if (OnReset != null) OnReset();
         }
