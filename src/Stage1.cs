@@ -134,12 +134,12 @@ public class Stage1 : StageBase {
 		
 	public void ChangeScene() {
 		MoveCameraToGameobject(harryAnimator.gameObject);
-		chat.SetMaxIndex(5);
 		kylieAnimator.speed = 1;
 		kylieAnimator.Play("kylie_walk");
 		// Parks the doctor at x = -15 while the camera follows the visitor to the cooking spot.
 		doctorAnimator.transform.position = new Vector3 (-15, doctorAnimator.transform.position.y, doctorAnimator.transform.position.z);
 		kylieAnimator.transform.DOMove(kyliecookPos.position, 0.5f).OnComplete(() => {
+			chat.SetMaxIndex(5);
 			chat.OnNext();
 		});
 	}

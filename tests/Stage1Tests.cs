@@ -44,12 +44,14 @@ namespace Tests
             Wait(1);
             Click("1");
             WaitForScene("Stage1", 8);
+            float lying = Find("Harry").transform.position.y;
             Wait(2);
             Assert.Equal("Hi Doctor, how was Harry?", Said("RedChatBar"));
             Click("Chat");
             Assert.Equal("He’ll be okay, but he’s pretty banged up.", Said("GreyChatBar"));
             Assert.Null(Find("RedChatBar"));
             Wait(26);
+            Assert.Equal(lying + 2.3f, Find("Harry").transform.position.y, 3);
             Assert.False(Draggable("item4"));
             Drag("item1", "Armpit");
             Wait(6);
