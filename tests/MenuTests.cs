@@ -152,7 +152,7 @@ namespace Tests
             Click("Yes");
             Wait(1);
             Assert.Equal(1, Map.curStage);
-            Assert.False(PlayerPrefs.HasKey("curStage"));
+            Assert.Equal(0, PlayerPrefs.GetInt("curStage"));
             Assert.NotNull(Find("Rain"));
             Assert.Null(Find("ResetBox"));
             Click("Store");

@@ -24,7 +24,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 3.84f;
-        public Color backgroundColor = Color.clear;
         public RenderTexture targetTexture;
 
         public static Camera main
@@ -55,10 +54,10 @@ namespace UnityEngine
             return new Vector3(c.x + (s.x - Screen.width / 2f) * UnitsPerPixel, c.y + (s.y - Screen.height / 2f) * UnitsPerPixel, c.z + s.z);
         }
 
-        // Nothing is drawn here: the target is cleared to the background colour.
+        // Nothing is drawn here: the target is cleared.
         public void Render()
         {
-            if (targetTexture != null) targetTexture.Fill(backgroundColor);
+            if (targetTexture != null) targetTexture.Fill(Color.clear);
         }
     }
 
@@ -143,12 +142,6 @@ namespace UnityEngine
             pixels[i + 2] = RenderTexture.ToByte(color.b); pixels[i + 3] = RenderTexture.ToByte(color.a);
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            int i = (y * width + x) * 4;
-            return new Color(pixels[i] / 255f, pixels[i + 1] / 255f, pixels[i + 2] / 255f, pixels[i + 3] / 255f);
-        }
-
         public void Apply() { }
 
         public byte[] EncodeToPNG() { return Png.Encode(width, height, pixels); }
@@ -217,7 +210,7 @@ namespace UnityEngine
     // No clips exist: every state lasts clipLength seconds.
     public class Animator : Behaviour, ITicking
     {
-        public float clipLength = 1f;
+        const float ClipLength = 1f;
         public float speed = 1f;
         string _state;
         float _time;
@@ -226,7 +219,7 @@ namespace UnityEngine
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { state = _state, normalizedTime = _time / clipLength };
+            return new AnimatorStateInfo { state = _state, normalizedTime = _time / ClipLength };
         }
 
         void ITicking.Tick(float dt) { if (enabled && _state != null) _time += dt * speed; }
@@ -236,7 +229,6 @@ namespace UnityEngine
     {
         public float normalizedTime;
         public float speed = 1;
-        public float length = 1;
         internal bool playing;
     }
 
@@ -266,7 +258,7 @@ namespace UnityEngine
             foreach (AnimationState s in _states.Values)
             {
                 if (!s.playing) continue;
-                s.normalizedTime += dt * s.speed / s.length;
+                s.normalizedTime += dt * s.speed;
                 if (s.normalizedTime >= 1 || s.normalizedTime <= 0) { s.normalizedTime = Mathf.Clamp01(s.normalizedTime); s.playing = false; }
             }
         }

@@ -412,7 +412,7 @@ namespace UnityEngine
                 SendMessage(go, "OnMouseUp", null, false, false);
                 SendMessage(go, "OnMouseUpAsButton", null, false, false);
             }
-            PointerEventData data = new PointerEventData { position = p, pointerPress = go };
+            PointerEventData data = new PointerEventData { position = p };
             // A sprite whose colliders are all turned off can't be hit by the pointer.
             if (go.GetComponent<Collider2D>() != null && !mouse && go.GetComponent<UI.Graphic>() == null) { Step(); return; }
             for (Transform t = go.transform; t != null; t = t.parent)
@@ -440,7 +440,7 @@ namespace UnityEngine
             Vector3 from = ScreenPointOf(go), to = ScreenPointOf(target);
             Component ui = null;
             foreach (Component c in go.components) if (c is IDragHandler) { ui = c; break; }
-            PointerEventData data = new PointerEventData { position = from, pointerDrag = go };
+            PointerEventData data = new PointerEventData { position = from };
             bool mouse = ui == null && OnCollider(go);
             Input.Press(from);
             if (ui != null) Guard(() => ((IBeginDragHandler)ui).OnBeginDrag(data));
@@ -515,22 +515,20 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return HeadlessPlayer.FrameStep; } }
         public static float time { get { return HeadlessPlayer.time; } }
-        public static int frameCount { get { return HeadlessPlayer.frameCount; } }
     }
 
     public static class Input
     {
-        static bool _held, _down, _up;
+        static bool _held, _up;
         public static Vector3 mousePosition;
         public static bool multiTouchEnabled { get; set; }
         public static bool GetMouseButton(int button) { return button == 0 && _held; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && _down; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && _up; }
 
-        internal static void Press(Vector3 p) { mousePosition = p; _held = true; _down = true; }
+        internal static void Press(Vector3 p) { mousePosition = p; _held = true; }
         internal static void Release(Vector3 p) { mousePosition = p; _held = false; _up = true; }
-        internal static void EndFrame() { _down = false; _up = false; }
-        internal static void Clear() { _held = _down = _up = false; mousePosition = Vector3.zero; }
+        internal static void EndFrame() { _up = false; }
+        internal static void Clear() { _held = _up = false; mousePosition = Vector3.zero; }
     }
 
     public static class Debug

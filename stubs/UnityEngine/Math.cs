@@ -56,21 +56,6 @@ namespace UnityEngine
                 cx * cy * cz + sx * sy * sz);
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                const double r = 180.0 / Math.PI;
-                double sinx = 2 * (w * x - y * z);
-                double ex = Math.Abs(sinx) >= 1 ? Math.CopySign(90, sinx) : Math.Asin(sinx) * r;
-                double ey = Math.Atan2(2 * (w * y + x * z), 1 - 2 * (x * x + y * y)) * r;
-                double ez = Math.Atan2(2 * (w * z + x * y), 1 - 2 * (x * x + z * z)) * r;
-                return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
-            }
-        }
-
-        static float Wrap(double a) { a %= 360; return (float)(a < 0 ? a + 360 : a); }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -114,9 +99,6 @@ namespace UnityEngine
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
         public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-        public float xMax { get { return x + width; } }
-        public float yMax { get { return y + height; } }
-        public bool Contains(Vector2 p) { return p.x >= x && p.x < xMax && p.y >= y && p.y < yMax; }
     }
 
     public static class Mathf

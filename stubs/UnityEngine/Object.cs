@@ -176,8 +176,6 @@ namespace UnityEngine
             set { _localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
         public Vector3 InverseTransformPoint(Vector3 p)

@@ -61,29 +61,23 @@ namespace UnityEngine
         }
 
         public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
-        public static float GetFloat(string key, float defaultValue = 0) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
         public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
         public static void SetInt(string key, int value) { _values[key] = "i:" + value; }
-        public static void SetFloat(string key, float value) { _values[key] = "f:" + value.ToString(System.Globalization.CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { _values[key] = "s:" + value; }
-        public static bool HasKey(string key) { return _values.ContainsKey(key); }
-        public static void DeleteKey(string key) { _values.Remove(key); }
         public static void DeleteAll() { _values.Clear(); }
     }
 
-    // Reads file:// addresses; anything else reports an error.
+    // Opens file:// addresses; anything else reports an error.
     public class WWW
     {
         public bool isDone { get { return true; } }
         public string error { get; private set; }
-        public byte[] bytes { get; private set; }
 
         public WWW(string url)
         {
             string path = url.StartsWith("file://") ? url.Substring(7) : null;
             if (path == null) error = "Unsupported URL";
             else if (!File.Exists(path)) error = "Couldn't open file " + path;
-            else bytes = File.ReadAllBytes(path);
         }
     }
 

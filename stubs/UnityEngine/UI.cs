@@ -21,8 +21,6 @@ namespace UnityEngine.EventSystems
     public class PointerEventData
     {
         public Vector2 position;
-        public GameObject pointerDrag;
-        public GameObject pointerPress;
     }
 
     public interface IEventSystemHandler { }
@@ -77,20 +75,9 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.SceneManagement
 {
-    public class AsyncOperation
-    {
-        public bool isDone { get { return HeadlessPlayer.CurrentScene == _scene; } }
-        readonly string _scene;
-        internal AsyncOperation(string scene) { _scene = scene; }
-    }
-
     public static class SceneManager
     {
         // The scene is swapped at the end of the current frame.
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            HeadlessPlayer.RequestScene(sceneName);
-            return new AsyncOperation(sceneName);
-        }
+        public static void LoadSceneAsync(string sceneName) { HeadlessPlayer.RequestScene(sceneName); }
     }
 }
