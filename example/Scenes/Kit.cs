@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -68,6 +70,20 @@ namespace Example
             Sprite("tailRight", bar.transform);
             Go("text", bar.transform).Add<Text>();
             return bar;
+        }
+
+        /// <summary>A character's parts: every GameObject, SpriteRenderer and DynamicAsset field holds a child of
+        /// that name. The character's own pieces show; the swappable pictures and the hidden ones start off.</summary>
+        public static void Parts(MonoBehaviour c, params string[] hidden)
+        {
+            foreach (FieldInfo f in c.GetType().GetFields())
+            {
+                Type t = f.FieldType;
+                if (t != typeof(GameObject) && t != typeof(SpriteRenderer) && t != typeof(DynamicAsset)) continue;
+                bool shown = t != typeof(DynamicAsset) && Array.IndexOf(hidden, f.Name) < 0;
+                GameObject go = Sprite(f.Name, c.transform, 0, 0, shown);
+                f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(SpriteRenderer) ? (object)go.GetComponent<SpriteRenderer>() : go.Asset());
+            }
         }
 
         public static DynamicAsset Asset(this GameObject go, string url = null)

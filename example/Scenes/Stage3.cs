@@ -84,43 +84,7 @@ namespace Example
         // Kylie's own pieces are shown and the outfit images that replace them hidden, until she is dressed.
         static Kylie KylieParts(Kylie k)
         {
-            Transform t = k.transform;
-            Func<string, float, float, GameObject> part = (name, x, y) => Kit.Sprite(name, t, x, y);
-            Func<string, float, float, DynamicAsset> asset = (name, x, y) => Kit.Sprite(name, t, x, y, false).Asset();
-            k.hair_q = part("hair_q", 0, 1.6f);
-            k.hair_q_0 = part("hair_q_0", 0, 1.6f);
-            k.hair2 = part("hair2", 0, 1.4f);
-            k.hair_blow = part("hair_blow", 0, 1.8f);
-            k.hairAsset = asset("hairAsset", 0, 1.6f);
-            k.earring_l = part("earring_l", -0.3f, 1.2f);
-            k.earring_r = part("earring_r", 0.3f, 1.2f);
-            k.earring_l_Asset = asset("earring_l_Asset", -0.3f, 1.2f);
-            k.earring_r_Asset = asset("earring_r_Asset", 0.3f, 1.2f);
-            k.necklace_Asset = asset("necklace_Asset", 0, 0.9f);
-            k.Tshirt = part("Tshirt", 0, 0.5f);
-            k.clothTshirtAsset = asset("clothTshirtAsset", 0, 0.5f);
-            k.arm_Tshirt_l = asset("arm_Tshirt_l", -0.4f, 0.5f);
-            k.arm_Tshirt_r = asset("arm_Tshirt_r", 0.4f, 0.5f);
-            k.clothAsset = asset("clothAsset", 0, 0.5f);
-            k.arm_l = asset("arm_l", -0.4f, 0.5f);
-            k.arm_r = asset("arm_r", 0.4f, 0.5f);
-            k.dresshipAsset = asset("dresshipAsset", 0, -0.3f);
-            k.jeans_hip = part("jeans_hip", 0, -0.3f);
-            k.jeans_l = part("jeans_l", -0.2f, -0.9f);
-            k.jeans_r = part("jeans_r", 0.2f, -0.9f);
-            k.hipAsset = asset("hipAsset", 0, -0.3f);
-            k.hip_l = asset("hip_l", -0.2f, -0.8f);
-            k.hip_r = asset("hip_r", 0.2f, -0.8f);
-            k.foreleg_l = asset("foreleg_l", -0.2f, -1.2f);
-            k.foreleg_r = asset("foreleg_r", 0.2f, -1.2f);
-            k.foot_l_d = part("foot_l_d", -0.2f, -1.5f);
-            k.foot_r_d = part("foot_r_d", 0.2f, -1.5f);
-            k.shoes_l = part("shoes_l", -0.2f, -1.5f);
-            k.shoes_r = part("shoes_r", 0.2f, -1.5f);
-            k.foot_l_c = Kit.Sprite("foot_l_c", t, -0.2f, -1.5f, false);
-            k.foot_r_c = Kit.Sprite("foot_r_c", t, 0.2f, -1.5f, false);
-            k.shoes_lAsset = asset("shoes_lAsset", -0.2f, -1.5f);
-            k.shoes_rAsset = asset("shoes_rAsset", 0.2f, -1.5f);
+            Kit.Parts(k, "foot_l_c", "foot_r_c");
             return k;
         }
     }

@@ -230,42 +230,8 @@ namespace Example
         static Kylie Kylie(GameObject go)
         {
             Kylie k = go.Add<Kylie>();
-            Transform t = go.transform;
             go.transform.localScale = new Vector3(1.6f, 1.6f, 1.6f);
-            k.Tshirt = Part("Tshirt", t);
-            k.jeans_hip = Part("jeans_hip", t);
-            k.jeans_l = Part("jeans_l", t);
-            k.jeans_r = Part("jeans_r", t);
-            k.clothAsset = Asset("dress_top", t, false);
-            k.clothTshirtAsset = Asset("cloth_top", t, false);
-            k.arm_l = Asset("dress_arm_l", t, false);
-            k.arm_r = Asset("dress_arm_r", t, false);
-            k.arm_Tshirt_l = Asset("cloth_arm_l", t, false);
-            k.arm_Tshirt_r = Asset("cloth_arm_r", t, false);
-            k.dresshipAsset = Asset("dress_hip", t, false);
-            k.hipAsset = Asset("cloth_hip", t, false);
-            k.hip_l = Asset("hip_l", t, false);
-            k.hip_r = Asset("hip_r", t, false);
-            k.foreleg_l = Asset("foreleg_l", t, false);
-            k.foreleg_r = Asset("foreleg_r", t, false);
-            k.hair_q = Part("hair_q", t);
-            k.hair_q_0 = Part("hair_q_0", t);
-            k.hair2 = Part("hair2", t);
-            k.hair_blow = Part("hair_blow", t);
-            k.hairAsset = Asset("hair", t, false);
-            k.shoes_l = Part("shoes_l", t);
-            k.shoes_r = Part("shoes_r", t);
-            k.foot_l_d = Part("foot_l_d", t);
-            k.foot_r_d = Part("foot_r_d", t);
-            k.foot_l_c = Part("foot_l_c", t, false);
-            k.foot_r_c = Part("foot_r_c", t, false);
-            k.shoes_lAsset = Asset("shoes_l_c", t, false);
-            k.shoes_rAsset = Asset("shoes_r_c", t, false);
-            k.earring_l = Part("earring_l", t);
-            k.earring_r = Part("earring_r", t);
-            k.earring_l_Asset = Asset("earring_l_c", t, false);
-            k.earring_r_Asset = Asset("earring_r_c", t, false);
-            k.necklace_Asset = Asset("necklace", t, false);
+            Kit.Parts(k, "foot_l_c", "foot_r_c");
             return k;
         }
 

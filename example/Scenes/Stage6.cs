@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -33,10 +32,10 @@ namespace Example
             // The room: the couple at the table with the vase, the candle and two empty glasses.
             Animator harryAnim = Kit.Animator("Harry", room, 3.2f, -0.5f);
             stage.harry = harryAnim.gameObject.Add<Harry>();
-            Parts(stage.harry, "hair_bandge");
+            Kit.Parts(stage.harry, "hair_bandge");
             Animator kylieAnim = Kit.Animator("Kylie", room, -3.2f, -0.5f);
             stage.kylie = kylieAnim.gameObject.Add<Kylie>();
-            Parts(stage.kylie);
+            Kit.Parts(stage.kylie);
             stage.harryAnimator = harryAnim;
             stage.kylieAnimator = kylieAnim;
             GameObject harryMouth = Kit.Go("HarryMouth", harryAnim.transform, -0.2f, 1.5f);
@@ -122,19 +121,6 @@ namespace Example
             GameObject go = Kit.Sprite(name, parent, x, y);
             Tap(go, () => onClick(go));
             return go;
-        }
-
-        // A character prefab: every part field holds a child of that name; the swappable pictures start hidden.
-        static void Parts(MonoBehaviour c, params string[] hidden)
-        {
-            foreach (FieldInfo f in c.GetType().GetFields())
-            {
-                Type t = f.FieldType;
-                if (t != typeof(GameObject) && t != typeof(SpriteRenderer) && t != typeof(DynamicAsset)) continue;
-                bool shown = t != typeof(DynamicAsset) && Array.IndexOf(hidden, f.Name) < 0;
-                GameObject go = Kit.Sprite(f.Name, c.transform, 0, 0, shown);
-                f.SetValue(c, t == typeof(GameObject) ? go : t == typeof(SpriteRenderer) ? (object)go.GetComponent<SpriteRenderer>() : go.Asset());
-            }
         }
 
         // A glass on the table: its holder's trigger tells the juice glass to pour into it, as wired in the editor.

@@ -303,7 +303,7 @@ namespace UnityEngine
         {
             time = 0;
             _playing = clip != null;
-            HeadlessPlayer.Print("sound: " + gameObject.name + (clip == null ? " (silent, no clip)" : "") + (loop ? " (loop)" : ""));
+            HeadlessPlayer.Print("sound: " + gameObject.name + (clip == null ? " (silent, no clip)" : "") + (loop ? " (loop)" : "") + (volume == 0 ? " (muted)" : ""));
         }
 
         public void Stop() { _playing = false; }
