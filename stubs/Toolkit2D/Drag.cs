@@ -44,7 +44,7 @@ public abstract class Draggable : MonoBehaviour
     }
 
     // Returns whether the drag was running.
-    protected bool End()
+    protected bool End(bool putBack)
     {
         if (!isDragging) return false;
         isDragging = false;
@@ -53,7 +53,7 @@ public abstract class Draggable : MonoBehaviour
             _hovering = false;
             gameObject.SendMessage("OnHoverOut", null, SendMessageOptions.DontRequireReceiver);
         }
-        if (releaseAutoBack) BackPosition();
+        if (putBack) BackPosition();
         return true;
     }
 
@@ -100,7 +100,7 @@ public class UGUIDrag : Draggable, IBeginDragHandler, IDragHandler, IEndDragHand
     /// <summary>Ends the drag; called with null to end it by hand.</summary>
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (End() && OnEndDragAction != null) OnEndDragAction(this, eventData);
+        if (End(releaseAutoBack) && OnEndDragAction != null) OnEndDragAction(this, eventData);
     }
 }
 
@@ -119,15 +119,7 @@ public class SpriteDrag : Draggable
     // A drag whose component was turned off meanwhile just stops.
     void OnMouseUp()
     {
-        if (!enabled) { if (isDragging) StopQuietly(); return; }
-        if (End() && OnEndDragAction != null) OnEndDragAction(this);
-    }
-
-    void StopQuietly()
-    {
-        bool back = releaseAutoBack;
-        releaseAutoBack = false;
-        End();
-        releaseAutoBack = back;
+        if (!enabled) { End(false); return; }
+        if (End(releaseAutoBack) && OnEndDragAction != null) OnEndDragAction(this);
     }
 }

@@ -144,11 +144,6 @@ namespace UnityEngine
             c.owner = go;
             go.components.Add(c);
             if (go.isAsset) return;
-            Register(c);
-        }
-
-        internal static void Register(Component c)
-        {
             if (c is MonoBehaviour) behaviours.Add((MonoBehaviour)c);
             if (c is ITicking) ticking.Add(c);
             if (c is Collider2D) colliders.Add((Collider2D)c);
