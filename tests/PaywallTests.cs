@@ -129,60 +129,40 @@ namespace Tests
             Assert.Null(Find("MiniStore(Clone)"));
         }
 
-        // A tool bar whose one tab is a locked item: its content is found by the tab's tag.
-        static void LockedTab()
-        {
-            HeadlessPlayer.RegisterScene("Tabs", () =>
-            {
-                Kit.Camera();
-                GameObject content = Kit.Go("BandageBar");
-                content.tag = "BandageBar";
-                GameObject tab = Kit.Go("Tab", content.transform);
-                tab.Add<UnityEngine.UI.Image>();
-                GameObject button = Kit.Go("Hat", tab.transform);
-                UnlockItem item = button.Add<UnlockItem>();
-                item.id = "hat";
-                item.type = UnlockItem.UnlockType.Item;
-                button.Add<ToolBarButton>();
-            });
-            Load("Tabs");
-        }
+        // Stage 1's fourth bandage style is a locked item.
+        const string Tab = "BandageStyle4";
 
         [Fact]
         public void ALockedItemShowsItsLockAndStaysLockedWithoutAnAd()
         {
-            LockedTab();
-            GameObject lockImage = Find("Hat/lock");
+            Load("Stage1");
+            GameObject lockImage = Find(Tab + "/lock");
             Assert.Equal("Buttons/btn_lock.png", lockImage.GetComponent<DynamicAsset>().url);
             Assert.Equal(new Vector2(62, 76), lockImage.GetComponent<RectTransform>().sizeDelta);
-            bool clicked = false;
-            Get<ToolBarButton>("Hat").onClick.AddListener(() => clicked = true);
-            Click("Hat");
+            Click(Tab);
             Wait(1);
             Assert.True(Printed("alert: Unlocking requires an internet connection"));
-            Assert.False(clicked);
-            Assert.True(Get<UnlockItem>("Hat").IsLocking());
+            Assert.Equal(-1, PlayerPrefs.GetInt("harry:_bangdageId", -1));
+            Assert.True(Get<UnlockItem>(Tab).IsLocking());
         }
 
         [Fact]
         public void TheDayLongItemUnlockEndsAfter86400Seconds()
         {
-            LockedTab();
-            UnlockManager.instance.SetUnlockItem("hat");
+            Load("Stage1");
+            UnlockManager.instance.SetUnlockItem("bandage4");
             Wait(0.1f);
-            Assert.Null(Find("Hat/lock"));
-            bool clicked = false;
-            Get<ToolBarButton>("Hat").onClick.AddListener(() => clicked = true);
-            Click("Hat");
-            Assert.True(clicked);
+            Assert.Null(Find(Tab + "/lock"));
+            Click(Tab);
+            Assert.Equal(3, PlayerPrefs.GetInt("harry:_bangdageId"));
             long now = (long)(System.DateTime.Now - System.DateTime.MinValue).TotalSeconds;
-            PlayerPrefs.SetString("item:hat", (now - 86390).ToString());
+            PlayerPrefs.SetString("item:bandage4", (now - 86390).ToString());
             Wait(0.1f);
-            Assert.False(Get<UnlockItem>("Hat").IsLocking());
-            PlayerPrefs.SetString("item:hat", (now - 86410).ToString());
+            Assert.False(Get<UnlockItem>(Tab).IsLocking());
+            PlayerPrefs.SetString("item:bandage4", (now - 86410).ToString());
             Wait(0.1f);
-            Assert.True(Get<UnlockItem>("Hat").IsLocking());
-            Assert.NotNull(Find("Hat/lock"));
+            Assert.True(Get<UnlockItem>(Tab).IsLocking());
+            Assert.NotNull(Find(Tab + "/lock"));
         }
 
         [Fact]

@@ -127,6 +127,13 @@ namespace Example
                 slot.Add<Image>();
                 GameObject style = Kit.Go("BandageStyle" + (i + 1), slot.transform);
                 style.Add<Image>();
+                if (i == 3)
+                {
+                    UnlockItem unlock = style.Add<UnlockItem>();
+                    unlock.objType = UnlockItem.ObjectType.Image;
+                    unlock.type = UnlockItem.UnlockType.Item;
+                    unlock.id = "bandage4";
+                }
                 int index = i;
                 style.Add<ToolBarButton>().onClick.AddListener(() => stage.OnBangdageChoose(index));
             }
