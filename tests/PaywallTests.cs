@@ -150,8 +150,10 @@ namespace Tests
         public void TheDayLongItemUnlockEndsAfter86400Seconds()
         {
             Load("Stage1");
-            UnlockManager.instance.SetUnlockItem("bandage4");
+            PluginManager.Instance.adsPlugin.TestMakeAdReady();
+            Click(Tab);
             Wait(0.1f);
+            Assert.Equal(-1, PlayerPrefs.GetInt("harry:_bangdageId", -1));
             Assert.Null(Find(Tab + "/lock"));
             Click(Tab);
             Assert.Equal(3, PlayerPrefs.GetInt("harry:_bangdageId"));

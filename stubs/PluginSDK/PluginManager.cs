@@ -132,10 +132,17 @@ public class PluginManager : MonoBehaviour
 
     public class AdsPlugin
     {
+        bool _adReady;
+
+        /// <summary>Test only: the next ad is ready and shows.</summary>
+        public void TestMakeAdReady() { _adReady = true; }
+
         public bool ShowAd(int placementId)
         {
-            Debug.Log("ad " + placementId + ": not ready");
-            return false;
+            bool shown = _adReady;
+            _adReady = false;
+            Debug.Log("ad " + placementId + ": " + (shown ? "showing" : "not ready"));
+            return shown;
         }
     }
 
