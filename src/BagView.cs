@@ -50,7 +50,7 @@ public class BagView : MonoBehaviour {
 		UGUIDrag drag = goThings.GetComponent<UGUIDrag> ();
 		// Dragged object names select the slot; an unmatched name leaves goLine as a fresh empty
 		// object at the origin and picPath empty.
-		GameObject goLine = new GameObject ();
+		GameObject goLine = null;
 		if (goThings.name == "blanket") {
 			picPath = getUrlByType (Things.blanket);
 			goLine = goThingsOnDesk [0];
@@ -66,6 +66,9 @@ public class BagView : MonoBehaviour {
 		} else if (goThings.name == "phone") {
 			picPath = getUrlByType (Things.phone);
 			goLine = goThingsOnDesk [4];
+		}
+		if (goLine == null) {
+			goLine = new GameObject ();
 		}
 		// Turns off the snap-back so the item stays where it lands.
 		drag.releaseAutoBack = false;

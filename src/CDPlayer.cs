@@ -24,10 +24,12 @@ public class CDPlayer : MonoBehaviour {
             return;
 
         FingerScript.HideFinger(finger.gameObject);
-        // The stage is told the music is ending after 6 s, whether or not Stop was called.
+        // The stage is told the music is ending 6 s after the last press of play, whether or not
+        // Stop was called.
+        CancelInvoke("PreStop");
         Invoke("PreStop", (float)6);
         _isPlaying = true;
-        AudioManager.Instance.PlaySoundEffect("VO/Song/song");
+        AudioManager.Instance.PlayMusic("VO/Song/song");
         _seq = DOTween.Sequence();
         // 181 then 362 degrees makes one full turn per 2 s. With endless loops the OnComplete
         // reset never fires, which is why Stop resets rotation.
@@ -55,7 +57,7 @@ public class CDPlayer : MonoBehaviour {
             return;
 
         _isPlaying = false;
-
+        AudioManager.Instance.StopMusicByPath("VO/Song/song");
 
         // Killing without completing skips OnComplete, so the rotation is reset by hand below.
         _seq.Kill(false);

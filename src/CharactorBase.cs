@@ -7,8 +7,10 @@ public class CharactorBase : MonoBehaviour {
         // missing.
         while (!www.isDone) { }
         if (www.error == null) {
+            www.Dispose();
             return true;
         }
+        www.Dispose();
         return false;
     }
 

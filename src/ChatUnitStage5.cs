@@ -73,7 +73,7 @@ public class ChatUnitStage5 : ChatUnit
         _chatList[i].stage = 5;
         _chatList[i].chatBar = redChatBar;
         _chatList[i].animator = kylieAnimator;
-        _chatList[i].anim = "0016_lv5_01";
+        _chatList[i].anim = "0016_lv5_04";
 
         // 我……我想换身衣服！
         ++i;

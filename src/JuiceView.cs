@@ -133,12 +133,11 @@ public class JuiceView : MonoBehaviour {
 		go.GetComponent<SpriteDrag>().enabled = false;
 		go.transform.DOMove(upPos.position, 0.5f).OnComplete(delegate(){
 			go.transform.DOMove(downPos.position, 0.5f).OnComplete(delegate(){
-				// fruitParent still refers to the old parent, which is empty after the pieces
-				// moved, so the pieces under dropPos stay shown.
-				int len = fruitParent.childCount;
+				// The pieces were moved under dropPos when they landed, so they are hidden there.
+				int len = dropPos.childCount;
 				for(int i = 0; i < len; i ++)
 				{
-					fruitParent.GetChild(i).gameObject.SetActive(false);
+					dropPos.GetChild(i).gameObject.SetActive(false);
 				}
 				goButton.GetComponent<BoxCollider2D>().enabled = true;
 				FingerScript.doUpdownFinger(finger, goButton.transform.position);

@@ -657,13 +657,15 @@ public class Kylie : CharactorBase {
 
     /// <summary>
     /// Rebuilds the visible outfit from stored ids, for example after Load. Dress mode and separate
-    /// top and hip are mutually exclusive, so only one branch is applied.
+    /// top and hip are mutually exclusive, so only one branch is applied, after clearing what the
+    /// other mode may still show.
     /// </summary>
     public void UpdateKylie() 
     {
         if (_hairId == 0)
         {
             ShowDefaultHair();
+            hairAsset.gameObject.SetActive(false);
         }
         else
         {
@@ -672,10 +674,13 @@ public class Kylie : CharactorBase {
 
         if (_isDress)
         {
+            HideDressDoNotNeed();
             ChangeDress(_dressId);
         }
         else
         {
+            HideCommonDressCloth();
+            HideCommonDressHip();
             ChangeCloth(_clothId);
             ChangeHip(_hipId);
         }

@@ -40,12 +40,13 @@ public class LaunchManager : MonoBehaviour {
         Application.targetFrameRate = 60;
         Input.multiTouchEnabled = false;
 
-        // iOS ids are the default; Android overwrites them below, and any other platform keeps
-        // them.
+        // iOS ids and link are the default; Android overwrites them below, and any other platform
+        // keeps them.
         UnlockManager.full_version = ios_full_version.Trim();
         UnlockManager.all_content = ios_all_content.Trim();
         UnlockManager.all_level = ios_all_level.Trim();
         UnlockManager.no_ads = ios_no_ads.Trim();
+        UnlockManager.downloadLink = ios_link.Trim();
 
         if (Application.platform == RuntimePlatform.Android)
         {

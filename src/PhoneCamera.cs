@@ -39,13 +39,19 @@ public class PhoneCamera : MonoBehaviour
     private RenderTexture _rt;
     /// <summary>
     /// Leaves the new texture bound as RenderTexture.active so later ReadPixels calls read from it;
-    /// each call allocates a fresh RenderTexture.
+    /// each call allocates a fresh RenderTexture. The earlier one may still be on screen while the
+    /// booth shrinks away (0.5 s), so it is destroyed a second later.
     /// </summary>
     public void CaptureCamera(Rect rect, Camera cam = null)
     {
         if (cam == null)
         {
             cam = camera;
+        }
+
+        if (_rt != null)
+        {
+            Destroy(_rt, 1f);
         }
 
         // Depth buffer of 0 bits, so the render has colour only.
@@ -90,6 +96,7 @@ public class PhoneCamera : MonoBehaviour
         string filepath = Application.persistentDataPath + "/KylieHarry.png";
 
         byte[] m_bytes = capture.EncodeToPNG();
+        Destroy(capture);
         // Assigning replaces any earlier handler, so only the most recent capture is saved when
         // permission is answered.
         PluginManager.Instance.OnPermissionAction = (bool value, string code) =>

@@ -30,6 +30,7 @@ public class PhotoPopUp : MonoBehaviour
         Debug.Log("Destory PhotoPopUp");
         PluginManager.Instance.OnImageSaveFailed -= OnImageSaveFailed;
         PluginManager.Instance.OnImageSaveSuccessed -= OnImageSaveSuccessed;
+        Destroy(_rt);
         _rt = null;
     }
 
@@ -148,11 +149,13 @@ public class PhotoPopUp : MonoBehaviour
         RenderTexture.active = _rt;
 
         Texture2D t = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGBA32, false);
-        t.ReadPixels(rect, 0, 0, false);
+        // The popup's render is only rect-sized, so it is read from its own origin.
+        t.ReadPixels(new Rect(0, 0, rect.width, rect.height), 0, 0, false);
         t.Apply();
 
         RenderTexture.active = null;
         byte[] m_bytes = t.EncodeToPNG();
+        Destroy(t);
         // Replaces any previously assigned permission handler on the plugin.
         PluginManager.Instance.OnPermissionAction = (bool value, string code) =>
         {
@@ -182,9 +185,9 @@ public class PhotoPopUp : MonoBehaviour
                 }
             }
         };
-        // The path is set here before the permission answer, so sharing becomes available even if
-        // the save is denied.
-        m_tempPath = filepath;
+        // The path is cleared until the permission answer has written the file, so sharing waits
+        // for a save that happened.
+        m_tempPath = null;
         PluginManager.Instance.RequestPermission();
         
     }

@@ -337,7 +337,10 @@ public class Stage3 : StageBase
             nickiAnimator.Play("nicki_breath");
             jannyAnimator.Play("jenny_breath");
             ToolBarMoveIn(toolBar);
-            OnShowFinishBtn();
+            if (isStageFinish())
+            {
+                OnShowFinishBtn();
+            }
         });
         nickiAnimator.transform.localScale = new Vector3(-0.8f, 0.8f, 0.8f);
         nickiAnimator.transform.DOMove(new Vector3(NickiPosForShop.position.x, NickiPosForShop.position.y, NickiPosForShop.position.z), 4.0f);

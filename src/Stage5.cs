@@ -661,6 +661,8 @@ public class Stage5 : StageBase
         {
             go.transform.DORotateQuaternion(cocoaPos.rotation, 0.5f).OnComplete(() =>
             {
+                // An earlier pour may have turned the shared particle object off.
+                particleSystem.gameObject.SetActive(true);
                 particleSystem.Play();
                 Sequence sequence = DOTween.Sequence();
                 AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/Pour Cereal");

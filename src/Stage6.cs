@@ -550,8 +550,10 @@ public class Stage6 : StageBase
     public void OnCandleFinish()
     {
         AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
+        // The candle tool stays usable, so a second confirmation does not count the step again.
+        if (!_isStepFinished[2])
+            _finishedStep++;
         _isStepFinished[2] = true;
-        _finishedStep++;
         ToolBarMoveOut(GetSubBar((int) tools.candle), true);
         ToolBarMoveIn(toolBar);
         StartCoroutine(ShowToolPs(2));
@@ -565,8 +567,9 @@ public class Stage6 : StageBase
     public void OnVaseFinish()
     {
         AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
+        if (!_isStepFinished[0])
+            _finishedStep++;
         _isStepFinished[0] = true;
-        _finishedStep++;
         ToolBarMoveOut(GetSubBar((int) tools.flower), true);
         ToolBarMoveIn(toolBar);
         StartCoroutine(ShowToolPs(0));

@@ -2,8 +2,8 @@ using UnityEngine;
 using DG.Tweening;
 
 /// <summary>
-/// Stage 1 scissors: each cut moves the next bandage onto the plate. Four cuts are expected
-/// (indices 0 to 3).
+/// Stage 1 scissors: each cut moves the next bandage onto the plate. Three cuts are expected, one
+/// for each of Harry's head bandages (indices 0 to 2).
 /// </summary>
 public class SubScissors : MonoBehaviour {
 
@@ -69,7 +69,7 @@ public class SubScissors : MonoBehaviour {
                         }
 
                         // The plate index is read before the increment below, so the fade callback
-                        // sees the value that was already incremented. After cut 4 it is 4, which
+                        // sees the value that was already incremented. After cut 3 it is 3, which
                         // sends OnScissorsFnished.
                         bangdageOnPlate[_bangdageMovedOut].DOColor(new Color(1, 1, 1, 1), 0.5f).OnComplete(() =>
                         {

@@ -29,6 +29,7 @@ public class Thermometer : MonoBehaviour {
     public void OnStart()
     {
         AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/27488_SFX", 1, 0);
+        _passTime = 0;
         _isStart = true;
     }
 

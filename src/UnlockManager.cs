@@ -90,9 +90,9 @@ public class UnlockManager
     public void ResetMapLevel()
     {
         PlayerPrefs.SetInt("UnlockMapLevel", 1);
+        currentLv = 1;
         PlayerPrefs.SetInt("CurrentLv",currentLv);
         PlayerPrefs.Save();
-        currentLv = 1;
     }
 
     public bool GetUnlockFullVersion()

@@ -15,12 +15,12 @@ public class light : MonoBehaviour {
     public void OnChange()
     {
         SpriteRenderer sp = this.gameObject.GetComponent<SpriteRenderer>();
-        // SetLoops(-1) repeats the fade to 0.5 forever. The OnComplete tween back to 1 is started
-        // again on each loop completion.
+        // SetLoops(-1, Yoyo) fades to 0.5 and back to 1 forever. An endless tween never completes,
+        // so the OnComplete tween back to 1 does not run.
         sp.DOColor(new Color(1, 1, 1, 0.5f), 0.5f).OnComplete(() =>
             {
                 sp.DOColor(new Color(1, 1, 1, 1), 0.5f);
-            }).SetLoops(-1);
+            }).SetLoops(-1, LoopType.Yoyo);
     }
 	// Update is called once per frame
 	void Update () {

@@ -21,6 +21,7 @@ namespace Tests
             Assert.Equal("Launch", Scene);
             WaitForScene("Home", 1);
             Assert.Equal("net.dorlavik.crushonbestietwo.unlockall", UnlockManager.full_version);
+            Assert.Equal("https://example.com/app", UnlockManager.downloadLink);
         }
 
         [Fact]

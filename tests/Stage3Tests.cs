@@ -45,7 +45,7 @@ namespace Tests
             UnlockStage();
             ChatToTheShop();
             Assert.Null(Find("Table"));
-            Assert.NotNull(Find("Finish"));
+            Assert.Null(Find("Finish"));
             Assert.Equal(-4.4f, Find("ToolBar").transform.position.x, 2);
             Kylie kylie = Get<Kylie>("Kylie");
 
@@ -75,6 +75,7 @@ namespace Tests
             AssertShown(kylie.earring_l_Asset, "Stage3/earr/earring_03.png");
             AssertShown(kylie.necklace_Asset, "Stage3/neck/necklace_01.png");
             for (int i = 1; i <= 7; i++) Assert.NotNull(Find("ToolBar/" + i + "/Icon/Done"));
+            Assert.NotNull(Find("Finish"));
 
             Click("Finish");
             Wait(1);
@@ -112,6 +113,33 @@ namespace Tests
             Assert.False(kylie.dresshipAsset.gameObject.activeSelf);
             AssertShown(kylie.clothTshirtAsset, "Stage3/cloth_top/cloth_top_02.png");
             AssertShown(kylie.hipAsset, "Stage3/cloth_hip/cloth_hip_03.png");
+        }
+
+        [Fact]
+        public void ReloadingASavedOutfitClearsWhatTheOtherModeShows()
+        {
+            Load("Stage3");
+            UnlockStage();
+            ChatToTheShop();
+            Kylie kylie = Get<Kylie>("Kylie");
+            // The stage saved the cleared outfit at its start: default hair, no dress.
+            Pick(0, 2);
+            Pick(1, 4);
+            kylie.Load();
+            kylie.UpdateKylie();
+            Assert.True(kylie.hair_q.activeSelf);
+            Assert.False(kylie.hairAsset.gameObject.activeSelf);
+            Assert.False(kylie.clothAsset.gameObject.activeSelf);
+            Assert.False(kylie.dresshipAsset.gameObject.activeSelf);
+            Assert.True(kylie.Tshirt.activeSelf && kylie.jeans_hip.activeSelf);
+
+            Pick(2, 2);
+            PlayerPrefs.SetInt("kylie:_dressId", 3);
+            PlayerPrefs.SetInt("kylie:_isDress", 1);
+            kylie.Load();
+            kylie.UpdateKylie();
+            Assert.False(kylie.clothTshirtAsset.gameObject.activeSelf);
+            AssertShown(kylie.clothAsset, "Stage3/dress_top/dress_top_03.png");
         }
     }
 }

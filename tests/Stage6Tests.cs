@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -58,6 +59,9 @@ namespace Tests
             Wait(3.5f);
             Drag("Press", "JuicerTop");
             Wait(1.5f);
+            Transform pressed = Find("JuicerTop").transform;
+            Assert.Equal(3, pressed.childCount);
+            for (int i = 0; i < 3; i++) Assert.False(pressed.GetChild(i).gameObject.activeSelf);
             Click("JuicerButton");
             Wait(7.5f);
             Click("JuiceOk");
@@ -104,8 +108,10 @@ namespace Tests
             Wait(1);
             Click("HeadDresses/2");
             Wait(1);
+            Texture booth = Get<RawImage>("Screen").texture;
             Click("PhotoDone");
             Wait(1.5f);
+            Assert.True(booth == null);
             byte[] png = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "KylieHarry.png"));
             Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png[..4]);
             Assert.Equal(new byte[] { 0, 0, 2, 88, 0, 0, 1, 244 }, png[16..24]);

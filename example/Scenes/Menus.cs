@@ -15,6 +15,7 @@ namespace Example
             launch.ios_all_content = UnlockManager.all_content;
             launch.ios_all_level = UnlockManager.all_level;
             launch.ios_no_ads = UnlockManager.no_ads;
+            launch.ios_link = "https://example.com/app";
             launch.bgVolume = 1;
         }
 

@@ -11,6 +11,8 @@ namespace DG.Tweening
 
     public enum Ease { Unset, Linear, OutQuad, InBack, OutBack, InOutExpo }
 
+    public enum LoopType { Restart, Yoyo }
+
     public abstract class Tween
     {
         internal object target, id;
@@ -18,7 +20,7 @@ namespace DG.Tweening
         internal int loops = 1;
         internal Ease ease = Ease.OutQuad;
         internal TweenCallback onComplete;
-        internal bool killed, started, completed, nested;
+        internal bool killed, started, completed, nested, yoyo;
         internal float elapsed;
 
         // Moves the tween to position t (seconds within one loop).
@@ -51,7 +53,8 @@ namespace DG.Tweening
                 return killed || Finish();
             }
             for (int l = loopBefore; l < loop && !killed; l++) { Goto(duration); Rewind(); }
-            if (!killed) Goto(elapsed - loop * duration);
+            // A yoyo loop runs every second loop backwards.
+            if (!killed) Goto(yoyo && loop % 2 == 1 ? (loop + 1) * duration - elapsed : elapsed - loop * duration);
             return killed;
         }
 
@@ -245,6 +248,7 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.yoyo = loopType == LoopType.Yoyo; return t; }
         public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
 
         public static Sequence Append(this Sequence s, Tween t)

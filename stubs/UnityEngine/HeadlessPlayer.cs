@@ -20,6 +20,8 @@ namespace UnityEngine
         internal static readonly List<Component> ticking = new List<Component>();
         internal static readonly List<Collider2D> colliders = new List<Collider2D>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
+        // Objects given to Destroy(obj, t), with the time they go.
+        internal static readonly List<Tuple<Object, float>> laterDestroys = new List<Tuple<Object, float>>();
         internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly Dictionary<string, Action> _scenes = new Dictionary<string, Action>();
@@ -48,7 +50,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in objects.ToArray()) MarkDestroyed(go);
             objects.Clear(); behaviours.Clear(); ticking.Clear(); colliders.Clear();
-            destroyQueue.Clear(); invokes.Clear(); coroutines.Clear(); _touching.Clear();
+            destroyQueue.Clear(); laterDestroys.Clear(); invokes.Clear(); coroutines.Clear(); _touching.Clear();
             _scenes.Clear(); _assets.Clear(); _loadedAssets.Clear();
             Log.Clear(); Errors.Clear();
             frameCount = 0; time = 0; _pendingScene = null; CurrentScene = null;
@@ -198,6 +200,8 @@ namespace UnityEngine
         {
             if (obj.destroyed) return;
             GameObject go = obj as GameObject;
+            // An asset such as a texture is only marked gone.
+            if (go == null && !(obj is Component)) { obj.destroyed = true; return; }
             if (go == null)
             {
                 Component c = (Component)obj;
@@ -311,6 +315,8 @@ namespace UnityEngine
                 if (!c.destroyed && c.owner.activeInHierarchy) ((ITicking)c).Tick(FrameStep);
             Triggers();
             Input.EndFrame();
+            for (int i = laterDestroys.Count - 1; i >= 0; i--)
+                if (laterDestroys[i].Item2 <= time + 1e-4f) { destroyQueue.Add(laterDestroys[i].Item1); laterDestroys.RemoveAt(i); }
             while (destroyQueue.Count > 0)
             {
                 Object obj = destroyQueue[0];

@@ -10,6 +10,7 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public void Invoke(string methodName, float time) { HeadlessPlayer.invokes.Add(new HeadlessPlayer.PendingInvoke { target = this, method = methodName, at = Time.time + time }); }
+        public void CancelInvoke(string methodName) { HeadlessPlayer.invokes.RemoveAll(inv => inv.target == this && inv.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {

@@ -23,6 +23,8 @@ namespace UnityEngine
 
         // The object goes at the end of the frame; OnDestroy is called then.
         public static void Destroy(Object obj) { if (!IsNull(obj)) HeadlessPlayer.destroyQueue.Add(obj); }
+        // The same, t seconds of game time later.
+        public static void Destroy(Object obj, float t) { if (!IsNull(obj)) HeadlessPlayer.laterDestroys.Add(Tuple.Create(obj, HeadlessPlayer.time + t)); }
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -79,6 +79,9 @@ namespace UnityEngine
             if (path == null) error = "Unsupported URL";
             else if (!File.Exists(path)) error = "Couldn't open file " + path;
         }
+
+        // Nothing is held open here: the file was only looked up.
+        public void Dispose() { }
     }
 
     // Only the Android branches reach these, and they never run on this desktop player.
