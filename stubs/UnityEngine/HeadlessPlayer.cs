@@ -200,11 +200,11 @@ namespace UnityEngine
         {
             if (obj.destroyed) return;
             GameObject go = obj as GameObject;
-            // An asset such as a texture is only marked gone.
-            if (go == null && !(obj is Component)) { obj.destroyed = true; return; }
             if (go == null)
             {
-                Component c = (Component)obj;
+                Component c = obj as Component;
+                // An asset such as a texture is only marked gone.
+                if (c == null) { obj.destroyed = true; return; }
                 if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) Call((MonoBehaviour)c, "OnDestroy");
                 c.destroyed = true;
                 c.owner.components.Remove(c);
