@@ -27,7 +27,7 @@ public class CDPlayer : MonoBehaviour {
         // The stage is told the music is ending 6 s after the last press of play, whether or not
         // Stop was called.
         CancelInvoke("PreStop");
-        Invoke("PreStop", (float)6);
+        Invoke("PreStop", 6f);
         _isPlaying = true;
         AudioManager.Instance.PlayMusic("VO/Song/song");
         _seq = DOTween.Sequence();

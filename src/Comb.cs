@@ -45,7 +45,7 @@ public class Comb : MonoBehaviour {
 
         // The choose view opens once. Combing time still accumulates even before a style is
         // picked.
-        if(_hairStyle == -1 && _isShowHairChooseView == false)
+        if(_hairStyle == -1 && !_isShowHairChooseView)
         {
             _isShowHairChooseView = true;
             ShowHairChooseView();

@@ -29,7 +29,7 @@ public class EndShow : MonoBehaviour {
             _partPos[i] = parts[i].position;
             // Panels start 24 * 0.32 = 7.68 units left of their scene position, and Play tweens
             // them back to the stored spot.
-            parts[i].position += new Vector3(0 - 24 * 0.32f, 0, 0);
+            parts[i].position += new Vector3(-24 * 0.32f, 0, 0);
         }
     }
 

@@ -49,8 +49,7 @@ public class HeartBeat : MonoBehaviour {
 		// After each beat the picture is chosen from the count before it is incremented, so beats
 		// show 75, 77 and 76 in turn.
 		seq.Append(heart.DOScale(Vector3.one, 1.9f).OnComplete(delegate(){
-			string url = getBeatCountString();
-			heartBeat.url = url;
+			heartBeat.url = getBeatCountString();
 			_beatCount++;
 			if(_beatCount >= 3)
 			{

@@ -60,8 +60,7 @@ public class Home : MonoBehaviour
 
     public void OnVolumeClick()
     {
-        bool bvm = CommonDef.OnChangeVolume();
-        if (bvm)
+        if (CommonDef.OnChangeVolume())
         {
            musicbutton.gameObject.SetActive(false);
         }
@@ -89,7 +88,7 @@ public class Home : MonoBehaviour
 
     public void OnHoldHand()
     {
-        if (goPlay.activeSelf == false)
+        if (!goPlay.activeSelf)
         {
             goPlay.transform.localScale = Vector3.zero;
             goPlay.SetActive(true);

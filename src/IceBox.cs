@@ -25,7 +25,7 @@ public class IceBox : MonoBehaviour {
 
 	public void OnOpenDoor()
 	{
-		if(_isOpen == true)
+		if(_isOpen)
 		{
 			return;
 		}
@@ -66,7 +66,7 @@ public class IceBox : MonoBehaviour {
 
 	public void OnCloseDoor()
 	{
-		if(_isOpen == false)
+		if(!_isOpen)
 		{
 			return;
 		}
@@ -93,17 +93,17 @@ public class IceBox : MonoBehaviour {
 	/// </summary>
 	public void OnClickBox()
 	{
-		if(_step == 0 && _isOpen == false)
+		if(_step == 0 && !_isOpen)
 		{
 			OnOpenDoor();
 			stage.SendMessage("HideFinger");
 		}
-		else if(_step == 1 && _isOpen == true)
+		else if(_step == 1 && _isOpen)
 		{
 			OnCloseDoor();
 			stage.SendMessage("HideFinger");
 		}
-		else if(_step == 2 && _isOpen == false)
+		else if(_step == 2 && !_isOpen)
 		{
 			ShowIce();
 			// The box stops taking clicks after the third click; step 3 then waits for the

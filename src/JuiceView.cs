@@ -108,7 +108,7 @@ public class JuiceView : MonoBehaviour {
 								FingerScript.doMoveFinger(finger, press.position, dropPos.position);
 							}
 						});
-					});;
+					});
 				}
 				else
 				{

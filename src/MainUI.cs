@@ -59,8 +59,7 @@ public class MainUI : MonoBehaviour {
 
 	public void OnVolumeClick(){
 		// musicbutton is visible only while OnChangeVolume returns false.
-		bool flag = CommonDef.OnChangeVolume();
-		if(flag)
+		if(CommonDef.OnChangeVolume())
 			musicbutton.gameObject.SetActive(false);
 		else
 			musicbutton.gameObject.SetActive(true);

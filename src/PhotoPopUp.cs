@@ -75,8 +75,7 @@ public class PhotoPopUp : MonoBehaviour
     }
     public void OnTakePhoto()
     {
-        Rect rect = _rect;
-        CaptureCamera(rect);
+        CaptureCamera(_rect);
     }
 
     public void OnClickFB()

@@ -388,7 +388,7 @@ public class Stage1 : StageBase {
 		ToolBarMoveIn(toolBar);
 		// Four counted completions means the exam tools are done and the story moves on to the
 		// cooking part.
-		if (_finishedStep >= 4f) {
+		if (_finishedStep >= 4) {
 			Invoke ("OnCheckFinish", 2f);
 		}
 	}
@@ -417,7 +417,7 @@ public class Stage1 : StageBase {
 		}
 		_isStepFinished[0] = true;
 		CheckCanScissor ();
-		if (_finishedStep >= 4f) {
+		if (_finishedStep >= 4) {
 			Invoke ("OnCheckFinish", 0.5f);
 		}
 	}
@@ -441,7 +441,7 @@ public class Stage1 : StageBase {
 		}
 		_isStepFinished[1] = true;
 		CheckCanScissor ();
-		if (_finishedStep >= 4f) {
+		if (_finishedStep >= 4) {
 			Invoke ("OnCheckFinish", 0.5f);
 		}
 	}
@@ -467,7 +467,7 @@ public class Stage1 : StageBase {
 		}
 		_isStepFinished[2] = true;
 		CheckCanScissor ();
-		if (_finishedStep >= 4f) {
+		if (_finishedStep >= 4) {
 			Invoke ("OnCheckFinish", 0.5f);
 		}
 	}

@@ -73,8 +73,8 @@ public class Stage2 : StageBase
         }
         foreach (UGUIDrag drag in drags)
         {
-            drag.OnBeginDragAction += new System.Action<UGUIDrag, UnityEngine.EventSystems.PointerEventData>(OnStartDrag);
-            drag.OnEndDragAction += new System.Action<UGUIDrag, UnityEngine.EventSystems.PointerEventData>(OnEndDragAction);
+            drag.OnBeginDragAction += OnStartDrag;
+            drag.OnEndDragAction += OnEndDragAction;
         }
 
         // The tool scroll view is expected to be the first child of toolBar.

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using UnityEngine;
 
 /// <summary>
 /// Grooming chapter: comb/dryer, razor and acne each add to _finishedStep, and after the third one
@@ -10,26 +11,26 @@ public class Stage4 : StageBase
     private int _currentBar;
 
     public Harry harry;
-    public UnityEngine.Transform toolBar;
-    public UnityEngine.Transform bg;
-    public UnityEngine.Transform cameraPos;
+    public Transform toolBar;
+    public Transform bg;
+    public Transform cameraPos;
     public AcneView acneView;
     public UGUIDrag dragForNoodle;
-    public UnityEngine.Transform aloeVera;
-    public UnityEngine.GameObject btnClothBack;
-    public UnityEngine.GameObject btnJeansBack;
-    public UnityEngine.GameObject btnShoesBack;
+    public Transform aloeVera;
+    public GameObject btnClothBack;
+    public GameObject btnJeansBack;
+    public GameObject btnShoesBack;
     public ChatUnitStage4 chat;
-    public UnityEngine.Animator harryAnimator;
+    public Animator harryAnimator;
     public SingleChatManager singleChat;
     public Particle2DSystem finishPs;
-    public UnityEngine.ParticleSystem psForDress;
+    public ParticleSystem psForDress;
 
     public UGUIDrag[] toolsPos;
-    public UnityEngine.Transform[] colliders;
+    public Transform[] colliders;
     private UnityEngine.UI.ScrollRect _toolScrollBar;
 
-    private UnityEngine.Vector3 _cameraPos;
+    private Vector3 _cameraPos;
 
     private int[] _acnes;
     private bool _isAloeVera;
@@ -47,7 +48,7 @@ public class Stage4 : StageBase
     /// Returns null for an empty slot, but an index outside 0..3 throws, since _subBar has exactly
     /// four entries.
     /// </summary>
-    public UnityEngine.Transform GetSubBar(int index)
+    public Transform GetSubBar(int index)
     {
         if (_subBar[index] != null)
         {
@@ -97,7 +98,7 @@ public class Stage4 : StageBase
         // until ActiveScrollBar.
         for (int i = 0; i < _toolScrollBar.content.childCount; i++)
         {
-            UnityEngine.Transform current = _toolScrollBar.content.GetChild(i);
+            Transform current = _toolScrollBar.content.GetChild(i);
 
             if (i >= 3)
             {
@@ -160,17 +161,16 @@ public class Stage4 : StageBase
         FingerScript.HideFinger(_finger.gameObject);
     }
 
-    public void OnToolClick(UnityEngine.GameObject go)
+    public void OnToolClick(GameObject go)
     {
-        UnityEngine.Debug.Log(go.name);
+        Debug.Log(go.name);
 
         // 点击后让拖动自动复位操作手指
         go.GetComponent<UGUIDrag>().OnEndDrag(null);
 
         // The object name must parse as an integer, or int.Parse throws; name "2" gives
         // _currentBar 1, which is tools.cloth.
-        int index = int.Parse(go.name);
-        _currentBar = index - 1;
+        _currentBar = int.Parse(go.name) - 1;
 
         if (_currentBar == (int)tools.cloth)
         {
@@ -246,7 +246,7 @@ public class Stage4 : StageBase
         // 激活鞋子、裤子和衣服的滚动条
         for (int i = 0; i < _toolScrollBar.content.childCount; i++)
         {
-            UnityEngine.Transform current = _toolScrollBar.content.GetChild(i);
+            Transform current = _toolScrollBar.content.GetChild(i);
 
             if (i >= 3)
             {
@@ -269,14 +269,14 @@ public class Stage4 : StageBase
     {
         // Kills every running tween, including any still moving tool bars, before the camera and
         // background zoom back out.
-        DG.Tweening.DOTween.KillAll();
+        DOTween.KillAll();
 
         // _cameraPos is the position saved in OnChatFinished before the zoom-in, so this returns
         // the camera to its opening view.
-        UnityEngine.Camera.main.transform.DOMove(_cameraPos, 1.0f);
+        Camera.main.transform.DOMove(_cameraPos, 1.0f);
         ShowUIMask();
 
-        bg.DOScale(new UnityEngine.Vector3(1, 1, 1), 1).OnComplete(() =>
+        bg.DOScale(new Vector3(1, 1, 1), 1).OnComplete(() =>
         {
             ToolBarMoveIn(toolBar);
         });
@@ -319,7 +319,7 @@ public class Stage4 : StageBase
     /// Button variant: the clicked object's name is the outfit index, and the particle effect plays
     /// at the position ChangeCloth returns.
     /// </summary>
-    public void OnChangeCloth(UnityEngine.GameObject go)
+    public void OnChangeCloth(GameObject go)
     {
         int index = int.Parse(go.name);
 
@@ -334,7 +334,7 @@ public class Stage4 : StageBase
         }
     }
 
-    public void OnChangeJeans(UnityEngine.GameObject go)
+    public void OnChangeJeans(GameObject go)
     {
         int index = int.Parse(go.name);
 
@@ -349,7 +349,7 @@ public class Stage4 : StageBase
         }
     }
 
-    public void OnChangeShoes(UnityEngine.GameObject go)
+    public void OnChangeShoes(GameObject go)
     {
         int index = int.Parse(go.name);
 
@@ -371,12 +371,12 @@ public class Stage4 : StageBase
     /// <returns>The ps for tool.</returns>
     /// <param name="ps">要播放的特效</param>
     /// <param name="index">对应工具的位置索引</param>
-    private System.Collections.IEnumerator ShowPsForTool(UnityEngine.ParticleSystem ps, int index)
+    private System.Collections.IEnumerator ShowPsForTool(ParticleSystem ps, int index)
     {
         // The tick shows at once and the particle burst follows half a second later at the same
         // tool slot.
         SetToolFinish(index);
-        yield return new UnityEngine.WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(0.5f);
         ShowPsByPosition(ps, toolsPos[index].transform.position);
     }
 
@@ -464,7 +464,7 @@ public class Stage4 : StageBase
         _isFinishClicked = true;
         harry.Save();
 
-        btnFinish.transform.DOScale(UnityEngine.Vector3.zero, 0.5f).OnComplete(() => { btnFinish.gameObject.SetActive(false); });
+        btnFinish.transform.DOScale(Vector3.zero, 0.5f).OnComplete(() => { btnFinish.gameObject.SetActive(false); });
         AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/MagicWand");
         finishPs.Play();
         // Delay lets the finish button shrink and the particles play before the scene leaves.
@@ -529,7 +529,7 @@ public class Stage4 : StageBase
     #endregion
 
 
-    public void OnShowAcneView(UnityEngine.GameObject go)
+    public void OnShowAcneView(GameObject go)
     {
         // Before every spot is popped the tool pops; after OnChangeToAloeVera the same tool
         // applies gel.
@@ -570,9 +570,9 @@ public class Stage4 : StageBase
                 aloeVera.gameObject.SetActive(true);
                 // Gel moves to 0.6 above the spot, then bobs; each DOMoveY target is read when
                 // appended, so offsets are from the rest height, ending 0.3 above it.
-                aloeVera.transform.DOMove(new UnityEngine.Vector3(go.transform.position.x, go.transform.position.y + 0.6f, go.transform.position.z), 0.2f).OnComplete(() =>
+                aloeVera.transform.DOMove(new Vector3(go.transform.position.x, go.transform.position.y + 0.6f, go.transform.position.z), 0.2f).OnComplete(() =>
                 {
-                    DG.Tweening.Sequence sequence = DG.Tweening.DOTween.Sequence();
+                    Sequence sequence = DOTween.Sequence();
 
                     sequence.Append(aloeVera.transform.DOMoveY(aloeVera.transform.position.y + 0.2f, 0.2f));
                     sequence.Append(aloeVera.transform.DOMoveY(aloeVera.transform.position.y - 0.3f, 0.2f));
@@ -624,7 +624,7 @@ public class Stage4 : StageBase
         return _acnes[index];
     }
 
-    public void OnAcneBoom(UnityEngine.GameObject go)
+    public void OnAcneBoom(GameObject go)
     {
         int index = int.Parse(go.name);
 
@@ -646,7 +646,7 @@ public class Stage4 : StageBase
     public void OnChangeToAloeVera()
     {
         _isAloeVera = true;
-        dragForNoodle.gameObject.GetComponent<UnityEngine.UI.Image>().overrideSprite = UnityEngine.Resources.Load<UnityEngine.Sprite>("UI/lv4/aloe_vera_gel");
+        dragForNoodle.gameObject.GetComponent<UnityEngine.UI.Image>().overrideSprite = Resources.Load<Sprite>("UI/lv4/aloe_vera_gel");
     }
 
     public bool checkAllAleoVera()
@@ -707,12 +707,12 @@ public class Stage4 : StageBase
     {
         // Store the un-zoomed camera position before moving it; OnChangeScale later tweens back
         // here.
-        _cameraPos = UnityEngine.Camera.main.transform.position;
+        _cameraPos = Camera.main.transform.position;
 
         // The background scales up 4x with the camera move, zooming into the grooming scene for
         // one second.
-        bg.transform.DOScale(new UnityEngine.Vector3(4, 4, 4), 1.0f);
-        UnityEngine.Camera.main.transform.DOMove(cameraPos.position, 1.0f).OnComplete(() =>
+        bg.transform.DOScale(new Vector3(4, 4, 4), 1.0f);
+        Camera.main.transform.DOMove(cameraPos.position, 1.0f).OnComplete(() =>
         {
 			harryAnimator.speed = 1.0f;
 			harryAnimator.Play("pj_breath");

@@ -523,14 +523,13 @@ public class Stage5 : StageBase
     {
         int target = int.Parse(go.name);
         _jamIndex = target;
-        Transform obj = jamParent;
-        int count = obj.childCount;
+        int count = jamParent.childCount;
         for (int i = 0; i < count; i++)
         {
-            obj.GetChild(i).gameObject.GetComponent<DynamicAsset>().url = GetJamString(target);
-            if (!obj.GetChild(i).gameObject.activeSelf)
+            jamParent.GetChild(i).gameObject.GetComponent<DynamicAsset>().url = GetJamString(target);
+            if (!jamParent.GetChild(i).gameObject.activeSelf)
             {
-                obj.GetChild(i).gameObject.SetActive(true);
+                jamParent.GetChild(i).gameObject.SetActive(true);
             }
         }
 
@@ -543,14 +542,13 @@ public class Stage5 : StageBase
     {
         int target = int.Parse(go.name);
         _decoIndex = target;
-        Transform obj = decoParent;
-        int count = obj.childCount;
+        int count = decoParent.childCount;
         for (int i = 0; i < count; i++)
         {
-            obj.GetChild(i).gameObject.GetComponent<DynamicAsset>().url = GetDecoString(target);
-            if (!obj.GetChild(i).gameObject.activeSelf)
+            decoParent.GetChild(i).gameObject.GetComponent<DynamicAsset>().url = GetDecoString(target);
+            if (!decoParent.GetChild(i).gameObject.activeSelf)
             {
-                obj.GetChild(i).gameObject.SetActive(true);
+                decoParent.GetChild(i).gameObject.SetActive(true);
             }
         }
 

@@ -59,7 +59,7 @@ public class StageBase : MonoBehaviour
 		});
 	}
 
-	public DG.Tweening.Tweener CameraMoveX(float x){
+	public Tweener CameraMoveX(float x){
 		return _camera.transform.DOMoveX(x, 0.5f);
 	}
 
@@ -125,7 +125,7 @@ public class StageBase : MonoBehaviour
 		// The prefab asset is deactivated before cloning, so the instance starts inactive until
 		// Show is called.
 		go.SetActive(false);
-		GameObject obj = Instantiate(go) as GameObject;
+		GameObject obj = Instantiate(go);
 		if(cameraForPhoto!=null){
 			cameraForPhoto.gameObject.SetActive(true);
 			cameraForPhoto.transform.position = Camera.main.transform.position;
@@ -290,7 +290,7 @@ public class StageBase : MonoBehaviour
 		}
 		// All tweens are cleared before the scene change so no callback touches objects of the
 		// unloaded stage.
-		DG.Tweening.DOTween.Clear();
+		DOTween.Clear();
 		AudioManager.Instance.StopAll();
 		UIMask.gameObject.SetActive(true);
 		CommonDef.OnChangeScene("Map", "Stage1");

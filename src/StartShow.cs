@@ -40,7 +40,7 @@ public class StartShow : MonoBehaviour {
         _partPos = new Vector3[parts.Length];
         for(int i=0; i<_partPos.Length; i++) {
             _partPos[i] = parts[i].position;
-            parts[i].position += new Vector3(0 - 24 * 0.32f, 0, 0);
+            parts[i].position += new Vector3(-24 * 0.32f, 0, 0);
         }
 
         _kyliePos = kylieAnimator.transform.position;

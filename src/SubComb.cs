@@ -16,7 +16,7 @@ public class SubComb : MonoBehaviour {
 	void Start () {
 
         _drag = this.GetComponent<UGUIDrag>();
-        _drag.OnEndDragAction += new System.Action<UGUIDrag, PointerEventData>(OnEndDrag);
+        _drag.OnEndDragAction += OnEndDrag;
 	}
     /// <summary>
     /// Each stop path checks for the clip first, so stopping twice or with nothing playing does
