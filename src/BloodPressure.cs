@@ -50,15 +50,15 @@ public class BloodPressure : MonoBehaviour {
         AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/11777_SFX");
         // The second sound plays 0.2 s after the first, if the third argument is a delay.
         AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/11778_SFX", 1, 0.2f);
-        Sequence st = DOTween.Sequence();
-        st.Append(ball.DOScaleX(0.6f, 0.2f));
-        st.Append(ball.DOScaleX(1.1f, 0.2f));
-        st.Append(ball.DOScaleX(0.75f, 0.2f));
-        st.Append(ball.DOScaleX(1f, 0.2f));
-        st.Append(ball.DOScaleX(0.85f, 0.2f));
+        Sequence ballSequence = DOTween.Sequence();
+        ballSequence.Append(ball.DOScaleX(0.6f, 0.2f));
+        ballSequence.Append(ball.DOScaleX(1.1f, 0.2f));
+        ballSequence.Append(ball.DOScaleX(0.75f, 0.2f));
+        ballSequence.Append(ball.DOScaleX(1f, 0.2f));
+        ballSequence.Append(ball.DOScaleX(0.85f, 0.2f));
         // Each squeeze takes 6 * 0.2 = 1.2 s, and only then counts. On the third one the stage is
         // told once, and further taps do nothing.
-        st.Append(ball.DOScaleX(1f, 0.2f)).OnComplete(()=> {
+        ballSequence.Append(ball.DOScaleX(1f, 0.2f)).OnComplete(()=> {
             _touchTime++;
             _isPlaying = false;
             if (_touchTime >= 3) {
@@ -67,14 +67,14 @@ public class BloodPressure : MonoBehaviour {
             }
         });
 
-        Sequence s = DOTween.Sequence();
+        Sequence needleSequence = DOTween.Sequence();
         // Gauge needle moves in step with the ball, ending at 150 degrees after 1.2 s.
-        s.Append(hand.DORotate(new Vector3(0, 0, 129), 0.2f));
-        s.Append(hand.DORotate(new Vector3(0, 0, 161), 0.2f));
-        s.Append(hand.DORotate(new Vector3(0, 0, 140), 0.2f));
-        s.Append(hand.DORotate(new Vector3(0, 0, 159), 0.2f));
-        s.Append(hand.DORotate(new Vector3(0, 0, 144), 0.2f));
-        s.Append(hand.DORotate(new Vector3(0, 0, 150), 0.2f));
+        needleSequence.Append(hand.DORotate(new Vector3(0, 0, 129), 0.2f));
+        needleSequence.Append(hand.DORotate(new Vector3(0, 0, 161), 0.2f));
+        needleSequence.Append(hand.DORotate(new Vector3(0, 0, 140), 0.2f));
+        needleSequence.Append(hand.DORotate(new Vector3(0, 0, 159), 0.2f));
+        needleSequence.Append(hand.DORotate(new Vector3(0, 0, 144), 0.2f));
+        needleSequence.Append(hand.DORotate(new Vector3(0, 0, 150), 0.2f));
     }
 
 	// Update is called once per frame

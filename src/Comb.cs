@@ -71,10 +71,10 @@ public class Comb : MonoBehaviour {
         }
     }
 
-    public void OnChooseHair(int hairStype)
+    public void OnChooseHair(int hairStyle)
     {
-        _hairStyle = hairStype;
-        if(dragForComb.gameObject.activeSelf == false)
+        _hairStyle = hairStyle;
+        if(!dragForComb.gameObject.activeSelf)
         {
             dragForComb.gameObject.SetActive(true);
         }

@@ -61,13 +61,13 @@ public class CommonDef : MonoBehaviour {
     /// </summary>
     public static bool OnChangeVolume()
     {
-        bool flag = true;
+        bool isSoundOn = true;
         if (CommonDef.volume > 0.01f)
         {
             CommonDef.volume = 0;
             AudioManager.Instance.volume = 0;
             AudioManager.Instance.bgMusicVolume = 0;
-            flag = false;
+            isSoundOn = false;
         }
         else
         {
@@ -75,7 +75,7 @@ public class CommonDef : MonoBehaviour {
             AudioManager.Instance.volume = 1;
             AudioManager.Instance.bgMusicVolume = 1;
         }
-        return flag;
+        return isSoundOn;
     }
 
 

@@ -356,14 +356,14 @@ public class Harry : CharactorBase
 
 	#region"***********换发型************"
 	/// <summary>发型变更</summary>
-	public void ChangeHair(int HairId)
+	public void ChangeHair(int hairId)
 	{
 		// -1 means "keep the current hair", so the saved id is redrawn.
-		if(HairId == -1)
+		if(hairId == -1)
 		{
-			HairId = _hairId;
+			hairId = _hairId;
 		}
-		_hairId = HairId;
+		_hairId = hairId;
 
 		// Hair can only be shown after the head bandage is gone, so it is removed first.
 		if(hair_bandge.gameObject.activeSelf)
@@ -456,9 +456,9 @@ public class Harry : CharactorBase
 
 	#region"***************换裙子**************"
 	/// <summary>衣服变更</summary>
-	public Vector3 ChangeCloth(int ClothId)
+	public Vector3 ChangeCloth(int clothId)
 	{
-		_clothId = ClothId;
+		_clothId = clothId;
 
 		// The undressed body and the towel each hide the clothes; whichever is showing is removed
 		// before the new clothes appear.
@@ -479,7 +479,7 @@ public class Harry : CharactorBase
 		}
 
 		// Cloth id 2 has no sleeves, so both arm pieces are hidden; any other id shows them.
-		if(ClothId == 2)
+		if(clothId == 2)
 		{
 			cloth_0_arm_r.gameObject.SetActive(false);
 			cloth_0_arm_l.gameObject.SetActive(false);

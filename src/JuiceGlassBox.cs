@@ -10,7 +10,7 @@ public class JuiceGlassBox : MonoBehaviour {
 	Color[] colors;
 
 	SpriteRenderer _juice;
-	SpriteRenderer _juice1;
+	SpriteRenderer _tiltedJuice;
 
 	private int _dropCount = 0;
 
@@ -40,7 +40,7 @@ public class JuiceGlassBox : MonoBehaviour {
 		}
 		// Children 0 and 3 must be set in Start before this runs, as both are read here.
 		_juice.color = colors[fruitIndex];
-		_juice1.color = colors[fruitIndex];
+		_tiltedJuice.color = colors[fruitIndex];
 		colorIndex = fruitIndex;
 	}
 
@@ -97,9 +97,8 @@ public class JuiceGlassBox : MonoBehaviour {
 
 	void Start () {
 		_juice = transform.GetChild(0).gameObject.GetComponent<SpriteRenderer>();
-		_juice1 = transform.GetChild(3).gameObject.GetComponent<SpriteRenderer>();
-		// Index 3 is strawberry in FruitColor.
-		Init(3);
+		_tiltedJuice = transform.GetChild(3).gameObject.GetComponent<SpriteRenderer>();
+		Init((int)JuiceView.FruitColor.orange);
 	}
 	
 	// Update is called once per frame

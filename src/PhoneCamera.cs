@@ -31,7 +31,7 @@ public class PhoneCamera : MonoBehaviour
     public Transform leftDown, rightTop;
     public BoxCollider2D colForBtn;
     public Transform finger;
-    private bool _isShowedSticker,_isSHowedHeadDress,_isStickerAdded,_isHeadDressAdded;
+    private bool _isShowedSticker,_isShowedHeadDress,_isStickerAdded,_isHeadDressAdded;
     private bool _isTakePhoto;
     private int _currentFrame;
     const int interval = 8;
@@ -95,7 +95,7 @@ public class PhoneCamera : MonoBehaviour
         capture.ReadPixels(captureRect, 0, 0);
         string filepath = Application.persistentDataPath + "/KylieHarry.png";
 
-        byte[] m_bytes = capture.EncodeToPNG();
+        byte[] bytes = capture.EncodeToPNG();
         Destroy(capture);
         // Assigning replaces any earlier handler, so only the most recent capture is saved when
         // permission is answered.
@@ -107,12 +107,12 @@ public class PhoneCamera : MonoBehaviour
                 {
                     // On devices the bytes go to the album through the plugin; other platforms
                     // write a file under persistentDataPath instead.
-                    PluginManager.Instance.sharePlugin.SaveImage("KylieHarry", m_bytes, m_bytes.Length);
+                    PluginManager.Instance.sharePlugin.SaveImage("KylieHarry", bytes, bytes.Length);
                 }
                 else
                 {
                     Debug.Log("TakePhoto.path: " + filepath);
-                    File.WriteAllBytes(filepath, m_bytes);
+                    File.WriteAllBytes(filepath, bytes);
                 }
             }
             else
@@ -262,9 +262,9 @@ public class PhoneCamera : MonoBehaviour
         {
             scrollSticker.DOScale(Vector3.zero, 0.5f);
             scrollHeaddress.DOScale(Vector3.one, 0.5f).OnComplete(delegate () {
-                if (!_isSHowedHeadDress)
+                if (!_isShowedHeadDress)
                 {
-                    _isSHowedHeadDress = true;
+                    _isShowedHeadDress = true;
                     scrollHeaddress.gameObject.GetComponent<ScrollRect>().horizontalNormalizedPosition = 1;
                     scrollHeaddress.gameObject.GetComponent<ScrollRect>().DOHorizontalNormalizedPos(0, 0.5f);
                 }

@@ -153,7 +153,7 @@ public class PhotoPopUp : MonoBehaviour
         t.Apply();
 
         RenderTexture.active = null;
-        byte[] m_bytes = t.EncodeToPNG();
+        byte[] bytes = t.EncodeToPNG();
         Destroy(t);
         // Replaces any previously assigned permission handler on the plugin.
         PluginManager.Instance.OnPermissionAction = (bool value, string code) =>
@@ -163,16 +163,16 @@ public class PhotoPopUp : MonoBehaviour
                
                 if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
                 {
-                    PluginManager.Instance.sharePlugin.SaveImage("KylieHarryScreenShot", m_bytes, m_bytes.Length);
+                    PluginManager.Instance.sharePlugin.SaveImage("KylieHarryScreenShot", bytes, bytes.Length);
 
-                    File.WriteAllBytes(filepath, m_bytes);
+                    File.WriteAllBytes(filepath, bytes);
                     m_tempPath = filepath;
 
                 }
                 else
                 {
                     Debug.Log("TakePhoto.path: " + filepath);
-                    File.WriteAllBytes(filepath, m_bytes);
+                    File.WriteAllBytes(filepath, bytes);
                     m_tempPath = filepath;
                 }
             }

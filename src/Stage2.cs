@@ -147,9 +147,9 @@ public class Stage2 : StageBase
 
     public bool isFinishedStage()
     {
-        foreach(bool b in _isStepFinished)
+        foreach(bool finished in _isStepFinished)
         {
-            if(!b)
+            if(!finished)
             {
                 return false;
             }

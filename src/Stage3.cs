@@ -85,10 +85,10 @@ public class Stage3 : StageBase
 
     public void ChangeHair(GameObject go)
     {
-        Transform check = GetSubBar(_currentBar);
+        Transform subBar = GetSubBar(_currentBar);
         // Child 1 of a sub-bar is activated on the first pick, so its finish control appears only
         // after something has been chosen.
-        check.GetChild(1).gameObject.SetActive(true);
+        subBar.GetChild(1).gameObject.SetActive(true);
 
         int index = int.Parse(go.name);
         // Each Change call returns the position where the dress particle effect is played.
@@ -121,19 +121,19 @@ public class Stage3 : StageBase
         }
     }
 
-    IEnumerator ShowPsForTool(ParticleSystem ps, int Index)
+    IEnumerator ShowPsForTool(ParticleSystem ps, int index)
     {
         yield return new WaitForSeconds(0.5f);
 
-        SetToolFinish(Index);
-        ps.transform.position = toolsPos[Index].position;
+        SetToolFinish(index);
+        ps.transform.position = toolsPos[index].position;
         ps.Play();
     }
 
     public void ChangeDress(GameObject go)
     {
-        Transform check = GetSubBar(_currentBar);
-        check.GetChild(1).gameObject.SetActive(true);
+        Transform subBar = GetSubBar(_currentBar);
+        subBar.GetChild(1).gameObject.SetActive(true);
 
         int index = int.Parse(go.name);
 		AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/Star");
@@ -160,8 +160,8 @@ public class Stage3 : StageBase
 
     public void ChangeCloth(GameObject go)
     {
-        Transform check = GetSubBar(_currentBar);
-        check.GetChild(1).gameObject.SetActive(true);
+        Transform subBar = GetSubBar(_currentBar);
+        subBar.GetChild(1).gameObject.SetActive(true);
 
         int index = int.Parse(go.name);
 		AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/Star");
@@ -191,8 +191,8 @@ public class Stage3 : StageBase
     /// </summary>
     public void ChangeJeans(GameObject go)
     {
-        Transform check = GetSubBar(_currentBar);
-        check.GetChild(1).gameObject.SetActive(true);
+        Transform subBar = GetSubBar(_currentBar);
+        subBar.GetChild(1).gameObject.SetActive(true);
 
         int index = int.Parse(go.name);
 		AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/Star");
@@ -204,8 +204,8 @@ public class Stage3 : StageBase
 
     public void ChangeShoes(GameObject go)
     {
-        Transform check = GetSubBar(_currentBar);
-        check.GetChild(1).gameObject.SetActive(true);
+        Transform subBar = GetSubBar(_currentBar);
+        subBar.GetChild(1).gameObject.SetActive(true);
 
         int index = int.Parse(go.name);
 		AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/Star");
@@ -217,8 +217,8 @@ public class Stage3 : StageBase
 
     public void ChangeEarring(GameObject go)
     {
-        Transform check = GetSubBar(_currentBar);
-        check.GetChild(1).gameObject.SetActive(true);
+        Transform subBar = GetSubBar(_currentBar);
+        subBar.GetChild(1).gameObject.SetActive(true);
 
         int index = int.Parse(go.name);
 		AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/Star");
@@ -230,8 +230,8 @@ public class Stage3 : StageBase
 
     public void ChangeNecklace(GameObject go)
     {
-        Transform check = GetSubBar(_currentBar);
-        check.GetChild(1).gameObject.SetActive(true);
+        Transform subBar = GetSubBar(_currentBar);
+        subBar.GetChild(1).gameObject.SetActive(true);
 
         int index = int.Parse(go.name);
 		AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/Star");

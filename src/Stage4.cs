@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class Stage4 : StageBase
 {
-    private UnityEngine.Transform[] _subBar;
+    private Transform[] _subBar;
     private int _currentBar;
 
     public Harry harry;
@@ -70,9 +70,9 @@ public class Stage4 : StageBase
         _isStepFinished[0] = true;
         ++_finishedStep;
 
-        UnityEngine.Transform parent = GetSubBar(_currentBar);
+        Transform subBar = GetSubBar(_currentBar);
         ToolBarMoveIn(toolBar);
-        ToolBarMoveOut(parent);
+        ToolBarMoveOut(subBar);
 
 
         StartCoroutine(ShowPsForTool(psForTool, (int)tools.hairdrier));
@@ -206,7 +206,7 @@ public class Stage4 : StageBase
 
         ToolBarMoveOut(toolBar);
 
-        UnityEngine.Transform subBar = GetSubBar(_currentBar);
+        Transform subBar = GetSubBar(_currentBar);
 
         // tools.razor and tools.needle are 4 and 5, beyond the four sub bars, and would throw in
         // GetSubBar rather than reach this null check.
@@ -232,7 +232,7 @@ public class Stage4 : StageBase
         ToolBarMoveOut(toolBar);
         AudioManager.Instance.PlaySoundEffect("VO/Tools/lv4/Dryer", 1.0f, 0);
 
-        UnityEngine.Transform subBar = GetSubBar(_currentBar);
+        Transform subBar = GetSubBar(_currentBar);
 
         if (subBar != null)
         {
@@ -389,11 +389,11 @@ public class Stage4 : StageBase
         _isStepFinished[(int)tools.shoes] = true;
 
         ToolBarMoveIn(toolBar);
-        UnityEngine.Transform parent = GetSubBar(_currentBar);
+        Transform subBar = GetSubBar(_currentBar);
 
-        if (parent != null)
+        if (subBar != null)
         {
-            ToolBarMoveOut(parent);
+            ToolBarMoveOut(subBar);
         }
 
 
@@ -414,11 +414,11 @@ public class Stage4 : StageBase
         _isStepFinished[(int)tools.jeans] = true;
 
         ToolBarMoveIn(toolBar);
-        UnityEngine.Transform parent = GetSubBar(_currentBar);
+        Transform subBar = GetSubBar(_currentBar);
 
-        if (parent != null)
+        if (subBar != null)
         {
-            ToolBarMoveOut(parent);
+            ToolBarMoveOut(subBar);
         }
 
         StartCoroutine(ShowPsForTool(psForTool, (int)tools.jeans));
@@ -436,11 +436,11 @@ public class Stage4 : StageBase
         _isStepFinished[(int)tools.cloth] = true;
 
         ToolBarMoveIn(toolBar);
-        UnityEngine.Transform parent = GetSubBar(_currentBar);
+        Transform subBar = GetSubBar(_currentBar);
 
-        if (parent != null)
+        if (subBar != null)
         {
-            ToolBarMoveOut(parent);
+            ToolBarMoveOut(subBar);
         }
 
 
@@ -499,7 +499,7 @@ public class Stage4 : StageBase
         // 播放背景音乐
         AudioManager.Instance.PlayBgMusic("Sounds/BGM/lv.2 lv.4");
 
-        _subBar = new UnityEngine.Transform[4];
+        _subBar = new Transform[4];
 
         for (int i = 0; i < _subBar.Length; i++)
         {

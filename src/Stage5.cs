@@ -691,13 +691,13 @@ public class Stage5 : StageBase
     /// </summary>
     public void OnMixing(GameObject go)
     {
-        SpriteDrag spr = go.GetComponent<SpriteDrag>();
+        SpriteDrag drag = go.GetComponent<SpriteDrag>();
         if (_finger.gameObject.activeSelf)
         {
             FingerScript.HideFinger(_finger.gameObject);
         }
 
-        if (col.OverlapPoint(spr.triggerPos.position) && spr.isDragging)
+        if (col.OverlapPoint(drag.triggerPos.position) && drag.isDragging)
         {
             _passTime += Time.deltaTime;
             // The ingredients fade out as the chocolate fades in. At 1.5 s of the 3 s mix, all of
@@ -727,8 +727,8 @@ public class Stage5 : StageBase
                 pb.transform.DOScale(Vector3.zero, 0.2f).OnComplete(() => { pb.gameObject.SetActive(false); });
 
                 go.GetComponent<BoxCollider2D>().enabled = false;
-                spr.enabled = false;
-                spr.transform.DOMoveX(spr.transform.position.x + 10, 0.5f).OnComplete(() =>
+                drag.enabled = false;
+                drag.transform.DOMoveX(drag.transform.position.x + 10, 0.5f).OnComplete(() =>
                 {
                     AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/Star");
                     psForChocolate.transform.position = col.transform.position;
@@ -858,9 +858,9 @@ public class Stage5 : StageBase
 
     public void OnInitChocolateModel(GameObject go)
     {
-        var num = _chooseModel[_step - 5] + 1;
-        go.GetComponent<DynamicAsset>().url = GetModelString(num);
-        go.transform.GetChild(0).gameObject.GetComponent<DynamicAsset>().url = GetChocolateString(num);
+        var modelNumber = _chooseModel[_step - 5] + 1;
+        go.GetComponent<DynamicAsset>().url = GetModelString(modelNumber);
+        go.transform.GetChild(0).gameObject.GetComponent<DynamicAsset>().url = GetChocolateString(modelNumber);
         go.transform.GetChild(0).localScale = Vector3.one;
         go.SetActive(true);
     }

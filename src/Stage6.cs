@@ -198,11 +198,11 @@ public class Stage6 : StageBase
         chocolateBoxCover.DOMoveX(-10f, 0.5f).OnComplete(() =>
         {
             //让巧克力能接受事件
-            var c = chocolateBox.GetChild(3);
-            var count = c.childCount;
+            var chocolates = chocolateBox.GetChild(3);
+            var count = chocolates.childCount;
             for (var i = 0; i < count; i++)
             {
-                c.GetChild(i).gameObject.GetComponent<BoxCollider2D>().enabled = true;
+                chocolates.GetChild(i).gameObject.GetComponent<BoxCollider2D>().enabled = true;
             }
             FingerScript.doMoveFinger(_finger, chocolateBox.transform.position, harryMouth.transform.position, 1.4f);
             FingerScript.doMoveFinger(finger2, chocolateBox.transform.position, kylieMouth.transform.position, 1.4f);
@@ -438,14 +438,14 @@ public class Stage6 : StageBase
     public void OnChocolateColorChoose(int index)
     {
         _color = index;
-        var pos = chocolateBox.GetChild(3);
-        var count = pos.childCount;
+        var chocolates = chocolateBox.GetChild(3);
+        var count = chocolates.childCount;
         for (var i = 0; i < count; ++i)
         {
             // Model ids are stored zero-based and the asset names are one-based, hence +1. The
             // loop takes the count from the box's children, so there must be no more than four of
             // them.
-            pos.GetChild(i).gameObject.GetComponent<DynamicAsset>().url = GetChocolateInBoxString(_chooseModel[i]+1, GetColor(index));
+            chocolates.GetChild(i).gameObject.GetComponent<DynamicAsset>().url = GetChocolateInBoxString(_chooseModel[i]+1, GetColor(index));
         }
     }
 
@@ -760,11 +760,11 @@ public class Stage6 : StageBase
         harryAnimator.Play("lv6_set_shy_breath");
 
         //让巧克力不能接受事件
-        var c = chocolateBox.GetChild(3);
-        var count = c.childCount;
+        var chocolates = chocolateBox.GetChild(3);
+        var count = chocolates.childCount;
         for (var i = 0; i < count; i++)
         {
-            c.GetChild(i).gameObject.GetComponent<BoxCollider2D>().enabled = false;
+            chocolates.GetChild(i).gameObject.GetComponent<BoxCollider2D>().enabled = false;
         }
         chocolateBox.DOMove(_chocolatePos, 0.5f).OnComplete(() =>
         {
@@ -811,18 +811,18 @@ public class Stage6 : StageBase
         go.GetComponent<SpriteDrag>().enabled = false;
         FingerScript.HideFinger(_finger.gameObject);
         FingerScript.HideFinger(finger2.gameObject);
-        var d1 = Vector3.Distance(go.transform.position, kylieMouth.position);
-        var d2 = Vector3.Distance(go.transform.position, harryMouth.position);
+        var kylieDistance = Vector3.Distance(go.transform.position, kylieMouth.position);
+        var harryDistance = Vector3.Distance(go.transform.position, harryMouth.position);
         // The chocolate goes to whichever mouth is nearer; a tie goes to Harry.
-        var position = d1 < d2 ? kylieMouth : harryMouth;
+        var mouth = kylieDistance < harryDistance ? kylieMouth : harryMouth;
         // The branches compare object names, so the two mouth objects need different names or
         // Kylie's branch always wins.
-        if (position.gameObject.name == kylieMouth.gameObject.name)
+        if (mouth.gameObject.name == kylieMouth.gameObject.name)
         {
             kylieAnimator.speed = 1;
             kylieAnimator.Play("0016_lv6_eat");
         }
-        else if (position.gameObject.name == harryMouth.gameObject.name)
+        else if (mouth.gameObject.name == harryMouth.gameObject.name)
         {
             harryAnimator.speed = 1;
             harryAnimator.Play("lv6_eat");
@@ -830,16 +830,16 @@ public class Stage6 : StageBase
 
         AudioManager.Instance.PlaySoundEffect("Sounds/Tools_Sound/BITE");
 
-        go.transform.DOMove(position.position, 0.5f).OnComplete(() =>
+        go.transform.DOMove(mouth.position, 0.5f).OnComplete(() =>
         {
             go.transform.DOScale(Vector3.zero, 0.5f).OnComplete(() =>
             {
-                if (position.gameObject.name == kylieMouth.gameObject.name)
+                if (mouth.gameObject.name == kylieMouth.gameObject.name)
                 {
                     kylieAnimator.speed = 1;
                     kylieAnimator.Play("0016_lv6_duishi");
                 }
-                else if (position.gameObject.name == harryMouth.gameObject.name)
+                else if (mouth.gameObject.name == harryMouth.gameObject.name)
                 {
                     harryAnimator.speed = 1;
                     harryAnimator.Play("lv6_set_shy_breath");

@@ -172,8 +172,8 @@ public class StageBase : MonoBehaviour
 	/// True only if every entry is set; an empty array also returns true.
 	/// </summary>
 	public bool isStageFinish(){
-		foreach(bool tmp in _isStepFinished){
-			if(!tmp){
+		foreach(bool finished in _isStepFinished){
+			if(!finished){
 				return false;
 			}
 		}

@@ -55,13 +55,13 @@ public class Thermometer : MonoBehaviour {
             if (_passTime / fTotalTime >= 1)
             {
                 _isStart = false;
-                Sequence seque2 = DOTween.Sequence();
+                Sequence sequence = DOTween.Sequence();
 
-                seque2.Append(this.transform.DOScale(new Vector3(0.45f, 0.41f, 0.5f), 0.2f));
-                seque2.Append(this.transform.DOScale(new Vector3(0.55f, 0.51f, 0.5f), 0.2f));
-                seque2.Append(this.transform.DOScale(new Vector3(0.46f, 0.47f, 0.5f), 0.2f));
-                seque2.Append(this.transform.DOScale(new Vector3(0.51f, 0.61f, 0.5f), 0.2f));
-                seque2.Append(this.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.2f));
+                sequence.Append(this.transform.DOScale(new Vector3(0.45f, 0.41f, 0.5f), 0.2f));
+                sequence.Append(this.transform.DOScale(new Vector3(0.55f, 0.51f, 0.5f), 0.2f));
+                sequence.Append(this.transform.DOScale(new Vector3(0.46f, 0.47f, 0.5f), 0.2f));
+                sequence.Append(this.transform.DOScale(new Vector3(0.51f, 0.61f, 0.5f), 0.2f));
+                sequence.Append(this.transform.DOScale(new Vector3(0.5f, 0.5f, 0.5f), 0.2f));
                 // Reports 1.0 s later, which matches the five 0.2 s wobble steps.
                 Invoke("OnSendFinish", 1.0f);
             }
