@@ -199,7 +199,7 @@ public class Stage1 : StageBase {
 
 	public string GetBreathString() {
 		// After the head wound is treated the patient uses the second breathing animation.
-		if (_isStepFinished [3]) {
+		if (_isStepFinished [(int)Step.Scissors]) {
 			return "bhf_breath_2";
 		} else {
 			return "bhf_breath";
@@ -372,10 +372,10 @@ public class Stage1 : StageBase {
 		// _finishedStep counts completions including repeats, while _isStepFinished records each
 		// step once; the particle and tick play only the first time.
 		_finishedStep++;
-		if (!_isStepFinished [3]) {
-			StartCoroutine(OnParticleSystemPlay(tools[3]));
+		if (!_isStepFinished [(int)Step.Scissors]) {
+			StartCoroutine(OnParticleSystemPlay(tools[(int)Step.Scissors]));
 		}
-		_isStepFinished [3] = true;
+		_isStepFinished [(int)Step.Scissors] = true;
 		harry.HideHeadBandage ();
 		singleChat.audioPath = "VO/Tools/lv1/tool/HeadFinish";
 		singleChat.chatBar = chat.transform.GetChild(1).gameObject;
@@ -403,7 +403,7 @@ public class Stage1 : StageBase {
 	public void CheckCanScissor() {
 		// The scissors unlock only after thermometer, heartbeat and blood pressure are all
 		// flagged, whichever of them finishes last.
-		if (_isStepFinished [2] && _isStepFinished [1] && _isStepFinished [0]) {
+		if (_isStepFinished [(int)Step.BloodPressureMonitor] && _isStepFinished [(int)Step.Stethophone] && _isStepFinished [(int)Step.Thermometer]) {
 			ActiveScrollBarSub ();
 		}
 	}
@@ -412,10 +412,10 @@ public class Stage1 : StageBase {
 		ToolBarMoveIn(toolBar);
 		doctorAnimator.speed = 1;
 		doctorAnimator.Play("doctor_breath");
-		if (!_isStepFinished [0]) {
-			StartCoroutine (OnParticleSystemPlay (tools [0]));
+		if (!_isStepFinished [(int)Step.Thermometer]) {
+			StartCoroutine (OnParticleSystemPlay (tools [(int)Step.Thermometer]));
 		}
-		_isStepFinished[0] = true;
+		_isStepFinished[(int)Step.Thermometer] = true;
 		CheckCanScissor ();
 		if (_finishedStep >= 4) {
 			Invoke ("OnCheckFinish", 0.5f);
@@ -436,10 +436,10 @@ public class Stage1 : StageBase {
 		doctorAnimator.transform.localScale = Vector3.one;
 		singleChat.Play();
 		Invoke ("SetDoctorBreath", 0.5f);
-		if (!_isStepFinished [1]) {
-			StartCoroutine (OnParticleSystemPlay (tools [1]));
+		if (!_isStepFinished [(int)Step.Stethophone]) {
+			StartCoroutine (OnParticleSystemPlay (tools [(int)Step.Stethophone]));
 		}
-		_isStepFinished[1] = true;
+		_isStepFinished[(int)Step.Stethophone] = true;
 		CheckCanScissor ();
 		if (_finishedStep >= 4) {
 			Invoke ("OnCheckFinish", 0.5f);
@@ -462,10 +462,10 @@ public class Stage1 : StageBase {
 		Invoke ("SetDoctorBreath", 0.5f);
 		harryAnimator.speed = 1;
 		harryAnimator.Play (GetBreathString());
-		if (!_isStepFinished [2]) {
-			StartCoroutine (OnParticleSystemPlay (tools [2]));
+		if (!_isStepFinished [(int)Step.BloodPressureMonitor]) {
+			StartCoroutine (OnParticleSystemPlay (tools [(int)Step.BloodPressureMonitor]));
 		}
-		_isStepFinished[2] = true;
+		_isStepFinished[(int)Step.BloodPressureMonitor] = true;
 		CheckCanScissor ();
 		if (_finishedStep >= 4) {
 			Invoke ("OnCheckFinish", 0.5f);
@@ -484,10 +484,10 @@ public class Stage1 : StageBase {
 
 	public void OnSpoonFinish() {
 		_finishedStep++;
-		if (!_isStepFinished [4]) {
-			StartCoroutine(OnParticleSystemPlay(tools[4]));
+		if (!_isStepFinished [(int)Step.ChickenSoup]) {
+			StartCoroutine(OnParticleSystemPlay(tools[(int)Step.ChickenSoup]));
 		}
-		_isStepFinished [4] = true;
+		_isStepFinished [(int)Step.ChickenSoup] = true;
 		swapTexture.gameObject.GetComponent<UGUIDrag> ().enabled = false;
 		spoon.gameObject.SetActive (false);
 		ToolBarMoveIn(toolBar);
@@ -501,10 +501,10 @@ public class Stage1 : StageBase {
 	public void OnChooseBangdageFinish() {
 		AudioManager.Instance.PlaySoundEffect ("Sounds/UI/button_common");
 		_finishedStep++;
-		if (!_isStepFinished [5]) {
-			StartCoroutine(OnParticleSystemPlay(tools[5]));
+		if (!_isStepFinished [(int)Step.Bandage]) {
+			StartCoroutine(OnParticleSystemPlay(tools[(int)Step.Bandage]));
 		}
-		_isStepFinished [5] = true;
+		_isStepFinished [(int)Step.Bandage] = true;
 		ToolBarMoveOut (bangdageBar, true);
 		ToolBarMoveIn(toolBar);
 		if (CheckFinish()) {

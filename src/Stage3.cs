@@ -108,13 +108,13 @@ public class Stage3 : StageBase
     public void OnHairFinish()
     {
 		AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
-        _isStepFinished[0] = true;
+        _isStepFinished[(int)tools.hair] = true;
         Transform tf = GetSubBar(_currentBar);
         ToolBarMoveIn(toolBar);
         ToolBarMoveOut(tf);
         // The tick and particle effect wait 0.5 s in ShowPsForTool, so they appear after the bars
         // have swapped.
-        StartCoroutine(ShowPsForTool(psForTool, 0));
+        StartCoroutine(ShowPsForTool(psForTool, (int)tools.hair));
         if (isStageFinish())
         {
             OnShowFinishBtn();
@@ -146,11 +146,11 @@ public class Stage3 : StageBase
     public void OnDressFinish()
     {
 		AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
-        _isStepFinished[1] = true;
+        _isStepFinished[(int)tools.dress] = true;
         Transform tf = GetSubBar(_currentBar);
         ToolBarMoveIn(toolBar);
         ToolBarMoveOut(tf);
-        StartCoroutine(ShowPsForTool(psForTool, 1));
+        StartCoroutine(ShowPsForTool(psForTool, (int)tools.dress));
         if (isStageFinish())
         {
             OnShowFinishBtn();
@@ -174,11 +174,11 @@ public class Stage3 : StageBase
     public void OnClothFinish()
     {
 		AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
-        _isStepFinished[2] = true;
+        _isStepFinished[(int)tools.cloth] = true;
         Transform tf = GetSubBar(_currentBar);
         ToolBarMoveIn(toolBar);
         ToolBarMoveOut(tf);
-        StartCoroutine(ShowPsForTool(psForTool, 2));
+        StartCoroutine(ShowPsForTool(psForTool, (int)tools.cloth));
         if (isStageFinish())
         {
             OnShowFinishBtn();
@@ -245,11 +245,11 @@ public class Stage3 : StageBase
     public void OnNecklaceFinish()
     {
 		AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
-        _isStepFinished[6] = true;
+        _isStepFinished[(int)tools.necklace] = true;
         Transform tf = GetSubBar(_currentBar);
         ToolBarMoveIn(toolBar);
         ToolBarMoveOut(tf);
-        StartCoroutine(ShowPsForTool(psForTool, 6));
+        StartCoroutine(ShowPsForTool(psForTool, (int)tools.necklace));
         if (isStageFinish())
         {
             OnShowFinishBtn();
@@ -258,11 +258,11 @@ public class Stage3 : StageBase
     public void OnEarringFinish()
     {
 		AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
-        _isStepFinished[5] = true;
+        _isStepFinished[(int)tools.earring] = true;
         Transform tf = GetSubBar(_currentBar);
         ToolBarMoveIn(toolBar);
         ToolBarMoveOut(tf);
-        StartCoroutine(ShowPsForTool(psForTool, 5));
+        StartCoroutine(ShowPsForTool(psForTool, (int)tools.earring));
         if (isStageFinish())
         {
             OnShowFinishBtn();
@@ -272,11 +272,11 @@ public class Stage3 : StageBase
     public void OnShoesFinish()
     {
 		AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
-        _isStepFinished[4] = true;
+        _isStepFinished[(int)tools.shoes] = true;
         Transform tf = GetSubBar(_currentBar);
         ToolBarMoveIn(toolBar);
         ToolBarMoveOut(tf);
-        StartCoroutine(ShowPsForTool(psForTool, 4));
+        StartCoroutine(ShowPsForTool(psForTool, (int)tools.shoes));
         if (isStageFinish())
         {
             OnShowFinishBtn();
@@ -286,11 +286,11 @@ public class Stage3 : StageBase
     public void OnHipFinish()
     {
 		AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
-        _isStepFinished[3] = true;
+        _isStepFinished[(int)tools.hip] = true;
         Transform tf = GetSubBar(_currentBar);
         ToolBarMoveIn(toolBar);
         ToolBarMoveOut(tf);
-        StartCoroutine(ShowPsForTool(psForTool, 3));
+        StartCoroutine(ShowPsForTool(psForTool, (int)tools.hip));
         if (isStageFinish())
         {
             OnShowFinishBtn();

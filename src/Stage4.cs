@@ -67,7 +67,7 @@ public class Stage4 : StageBase
     public void OnCombFinished()
     {
         // 标记梳子的操作已经完成
-        _isStepFinished[0] = true;
+        _isStepFinished[(int)tools.hairdrier] = true;
         ++_finishedStep;
 
         Transform subBar = GetSubBar(_currentBar);

@@ -244,7 +244,7 @@ public class Stage6 : StageBase
     /// </summary>
     public void OnStopPlayMusic()
     {
-        _isStepFinished[3] = true;
+        _isStepFinished[(int)steps.cd] = true;
         _finishedStep++;
         // The bounds are exclusive at the top: ActiveScrollBar(5, 4) enables child 4 only.
         ActiveScrollBar(5, 4);
@@ -258,7 +258,7 @@ public class Stage6 : StageBase
 
     public void OnToolBarMoveIn()
     {
-        StartCoroutine(ShowToolPs(3));
+        StartCoroutine(ShowToolPs((int)steps.cd));
         ToolBarMoveIn(toolBar);
     }
 
@@ -551,12 +551,12 @@ public class Stage6 : StageBase
     {
         AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
         // The candle tool stays usable, so a second confirmation does not count the step again.
-        if (!_isStepFinished[2])
+        if (!_isStepFinished[(int)steps.candle])
             _finishedStep++;
-        _isStepFinished[2] = true;
+        _isStepFinished[(int)steps.candle] = true;
         ToolBarMoveOut(GetSubBar((int) tools.candle), true);
         ToolBarMoveIn(toolBar);
-        StartCoroutine(ShowToolPs(2));
+        StartCoroutine(ShowToolPs((int)steps.candle));
         // This same check is repeated in OnVaseFinish and OnJuiceFinish.
         if (_finishedStep >= 3)
         {
@@ -567,12 +567,12 @@ public class Stage6 : StageBase
     public void OnVaseFinish()
     {
         AudioManager.Instance.PlaySoundEffect("Sounds/UI/button_common");
-        if (!_isStepFinished[0])
+        if (!_isStepFinished[(int)steps.flower])
             _finishedStep++;
-        _isStepFinished[0] = true;
+        _isStepFinished[(int)steps.flower] = true;
         ToolBarMoveOut(GetSubBar((int) tools.flower), true);
         ToolBarMoveIn(toolBar);
-        StartCoroutine(ShowToolPs(0));
+        StartCoroutine(ShowToolPs((int)steps.flower));
         if (_finishedStep >= 3)
         {
             ActiveScrollBar(4, 3);
@@ -721,7 +721,7 @@ public class Stage6 : StageBase
     /// </summary>
     public void OnJuiceFinish()
     {
-        _isStepFinished[1] = true;
+        _isStepFinished[(int)steps.juice] = true;
         _finishedStep++;
         if (_finishedStep >= 3)
         {
@@ -731,7 +731,7 @@ public class Stage6 : StageBase
         colForJuiceTool.enabled = false;
         colForJuiceTool.gameObject.GetComponent<UGUIDrag>().enabled = false;
         ToolBarMoveIn(toolBar);
-        StartCoroutine(ShowToolPs(1));
+        StartCoroutine(ShowToolPs((int)steps.juice));
     }
 
     #endregion
@@ -777,7 +777,7 @@ public class Stage6 : StageBase
         OnShowFinishBtn();
         phoneIcon.GetComponent<UGUIDrag>().enabled = true;
         ToolBarMoveIn(toolBar);
-        StartCoroutine(ShowToolPs(5));
+        StartCoroutine(ShowToolPs((int)steps.phone));
     }
 
     public void OnStageFinish()
@@ -851,8 +851,8 @@ public class Stage6 : StageBase
                 {
                     colForChocolate.enabled = false;
                     colForChocolate.gameObject.GetComponent<UGUIDrag>().enabled = false;
-                    _isStepFinished[4] = true;
-                    StartCoroutine(ShowToolPs(4));
+                    _isStepFinished[(int)steps.chocolate] = true;
+                    StartCoroutine(ShowToolPs((int)steps.chocolate));
                     _finishedStep++;
                     // Unlocks only child 5, the phone.
                     ActiveScrollBar(6, 5);
