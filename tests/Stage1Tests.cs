@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Stage 1, the hospital (jobs 6 and 13), and the photo pop-up that its camera button opens (job 16).</summary>
+    /// <summary>Stage 1, the hospital, and the photo pop-up that its camera button opens.</summary>
     public class Stage1Tests : GameTest
     {
         static string Said(string bar) { return Find("Chat/" + bar + "/text").GetComponent<Text>().text; }
