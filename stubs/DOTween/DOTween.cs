@@ -247,8 +247,7 @@ namespace DG.Tweening
     {
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetLoops<T>(this T t, int loops) where T : Tween { t.loops = loops; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween { t.loops = loops; t.yoyo = loopType == LoopType.Yoyo; return t; }
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t.loops = loops; t.yoyo = loopType == LoopType.Yoyo; return t; }
         public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
 
         public static Sequence Append(this Sequence s, Tween t)
